@@ -1,0 +1,8 @@
+namespace SelbeRix.UI
+{
+    using UnityEngine;
+
+    public class DialogView : UIView
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SelbeRix.UI
+{
+    using UnityEngine;
+    using UnityEngine.EventSystems;
+
+    public class SimpleViewAnimation : UIViewAnimation
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SelbeRix.UI
+{
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    public class UIButton : Selectable
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SelbeRix.UI
+{
+    using UnityEngine.EventSystems;
+
+    public abstract class UIViewAnimation : UIBehaviour { }
+}

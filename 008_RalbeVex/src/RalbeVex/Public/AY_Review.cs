@@ -1,0 +1,9 @@
+namespace RalbeVex.Public
+{
+	public class AY_Review
+	{
+		public static void RequestReview()
+		{
+		}
+	}
+}

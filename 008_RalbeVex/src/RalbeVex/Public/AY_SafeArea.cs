@@ -1,0 +1,53 @@
+using UnityEngine;
+using SelbeRix.Analytics.GTA;
+
+/// <summary>
+/// 安全绘制区域
+/// 全面屏
+/// </summary>
+namespace RalbeVex.Public
+{
+    public class AY_SafeArea : MonoBehaviour
+    {
+        RectTransform MainPanel = null;
+        [SerializeField]
+        private bool alsoForAndroid = true;
+
+        /// <summary>
+        /// 获取安全区域Rect
+        /// </summary>
+        /// <returns></returns>
+        public static Rect GetSafeArea(bool alsoAndroid = true)
+        {
+            float y =0;
+            float safeHeight = Screen.width;
+            float safeWidth = Screen.height;
+            if(alsoAndroid &&  (safeWidth / safeHeight) > 2)
+            {
+              	//通知栏高度：rect.yMin
+               	y = (int)(safeWidth / 20);
+               	safeWidth -= y;
+            }
+            return new Rect(0, y, safeHeight, safeWidth);
+        }
+
+        // Start is called before the first frame update
+        void Start()
+        {
+            MainPanel = GetComponent<RectTransform>();
+            ApplySafeArea(GetSafeArea(alsoForAndroid), MainPanel);
+        }
+
+        public static void ApplySafeArea(Rect area, RectTransform panel)
+        {
+            var anchorMin = area.position;
+            var anchorMax = area.position + area.size;
+            anchorMin.x /= Screen.width;
+            anchorMin.y /= Screen.height;
+            anchorMax.x /= Screen.width;
+            anchorMax.y /= Screen.height;
+            panel.anchorMin = anchorMin;
+            panel.anchorMax = anchorMax;
+        }
+    }
+}

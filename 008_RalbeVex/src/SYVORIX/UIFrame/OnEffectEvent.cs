@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace SYVORIX.UIFrame
+{
+    public class OnEffectEvent : UnityEngine.Events.UnityEvent<object>
+    {
+
+    }
+}
