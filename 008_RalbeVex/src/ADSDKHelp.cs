@@ -31,7 +31,7 @@ public class ADSDKHelp
 			if (ADHelper.testLog) { 
 				Debug.LogError ("重置的状态" + det);
 			}
-            if (det == SelbeRix.Ads.RewardVideoStatus.Completed || ADHelper.isPCTest)
+            if (det == SelbeRix.Ads.RewardVideoStatus.Successed || ADHelper.isPCTest)
 			{    
 				ADHelper.ADGroupUtil.SetVideoInfo();
 				Singleton<BusinessManager>.Instance.awardBiz.adCallBack(adTag,det);

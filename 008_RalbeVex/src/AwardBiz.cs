@@ -11,7 +11,7 @@ public class AwardBiz
     /// </summary>
     public void adCallBack(string adType, RewardVideoStatus detail)
     {
-        if (detail != RewardVideoStatus.Viewed)
+        if (detail != RewardVideoStatus.Successed)
             return;
         GameDebug.Log("Test", "奖励类型:" + adType);
         switch (adType)

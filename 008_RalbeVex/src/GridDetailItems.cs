@@ -694,7 +694,7 @@ public class RecipeInfoItem : MonoBehaviour
         {
             //播放完成
             TestView.log("播放完成了:"+detail+"||"+ADHelper.GetVideoState("RV_Production"));
-            if (detail == RewardVideoStatus.Success)
+            if (detail == RewardVideoStatus.Successed)
             {
                 //加速
                 DoSpeedUpEffect();

@@ -1,4 +1,3 @@
-using Assets.Scripts;
 using SYVORIX.UIFrame;
 using DG.Tweening;
 using SelbeRix.Common;

@@ -4,7 +4,6 @@ using SYVORIX.UIFrame;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using RalbeVex.MiscUtils;
 public class MultipleGridDataInfoDialog : BaseGridDataInfoDialog
 {
 

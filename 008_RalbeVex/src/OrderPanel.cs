@@ -50,6 +50,7 @@ public class OrderPanel : MonoBehaviour
     {
         this.controller = controller;
         orderView.Init(this);
+        Singleton<EventCenter>.Instance.register(ViewEvent.PlayOrderParticle, (o) => { if ((bool)o) PlayParticle(); else StopParticle(); });
         orderDataMgr.SetLinkWithUI(this);
 
         orderDic = new Dictionary<OrderData, OrderItem>();

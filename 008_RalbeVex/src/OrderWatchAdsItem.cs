@@ -34,7 +34,7 @@ public class OrderWatchAdsItem : MonoBehaviour, IPointerClickHandler
         ADHelper.ADSDKHelp.ShowRewardAd("RV_NewOrder", (detail) =>
         {
             TestView.log("播放完成了:" + detail + "||" + ADHelper.GetVideoState("RV_NewOrder"));
-            if (detail == RewardVideoStatus.Complete)
+            if (detail == RewardVideoStatus.Successed)
             {
                 DoSpeedUpEffect();
             }

@@ -13,7 +13,7 @@ public class ScrollRectBase : ScrollRect
 
     public void register(DragType type, Action<PointerEventData> call)
     {
-        if (type == DragType.begin)
+        if (type == DragType.Start)
         {
             if (!begin.Contains(call))
             {
@@ -47,7 +47,7 @@ public class ScrollRectBase : ScrollRect
 
     public void unregister(DragType type, Action<PointerEventData> call)
     {
-        if (type == DragType.begin)
+        if (type == DragType.Start)
         {
             if (begin.Contains(call))
             {

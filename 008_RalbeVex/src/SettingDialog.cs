@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using SelbeRix;
 using SYVORIX.UIFrame;
 using SelbeRix.Common;
-using SelbeRix.Analytics.GameAnalytics;
+using static SelbeRix.Analytics.GameAnalytics;
 using SelbeRix.Analytics;
 
 public class SettingDialog : AY_DialogView

@@ -8,9 +8,8 @@ using SYVORIX.UIFrame;
 using SelbeRix.Common;
 using RalbeVex.Public;
 using SYVORIX;
-using Most;
 using SelbeRix.IAP;
-using SelbeRix.Analytics.GameAnalytics;
+using static SelbeRix.Analytics.GameAnalytics;
 
 public class ShopDialog : AY_DialogView
 {

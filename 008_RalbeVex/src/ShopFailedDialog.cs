@@ -1,8 +1,6 @@
 using SYVORIX;
 using SYVORIX.UIFrame;
-using SYVORIX.GameLogics;
 using RalbeVex.Public;
-using Most;
 using SelbeRix.IAP;
 using TMPro;
 // ShopFailedDialog

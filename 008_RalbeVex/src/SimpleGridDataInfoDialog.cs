@@ -6,7 +6,6 @@ using SYVORIX.UIFrame;
 using SelbeRix.Common;
 using RalbeVex.Public;
 using SYVORIX;
-using Most;
 using SelbeRix;
 using TMPro;
 
@@ -366,7 +365,7 @@ public class SimpleGridDataInfoDialog : BaseGridDataInfoDialog
         ADHelper.ADSDKHelp.ShowRewardAd(adTag, delegate (SelbeRix.Ads.RewardVideoStatus detail) 
         {
             TestView.log("播放完成了:" + detail + "||" + ADHelper.GetVideoState(adTag));
-            if(detail == SelbeRix.Ads.RewardVideoStatus.Finished)
+            if(detail == SelbeRix.Ads.RewardVideoStatus.Successed)
             {
                 DoSpeedUpEffect();
             }

@@ -143,7 +143,7 @@ public class SimpleGridDetailItem : BaseGridDetailItem
 		string result = String.Format(fmtStr, seconds / 60, seconds % 60);
 		timeText.text = result;
 		owner.UpdateGemCost(leftSeconds);
-		if (leftSeconds < 0 || gridItem.gridData.status == GridStatus.Idle)
+		if (leftSeconds < 0 || gridItem.gridData.status == GridStatus.None)
 		{
 			owner.SetContainerState();
 			if (gridItem.gridInfo.type == GridType.Animal)

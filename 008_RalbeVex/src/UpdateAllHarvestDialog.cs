@@ -124,7 +124,7 @@ public class UpdateAllHarvestDialog : AY_DialogView
         ADHelper.ADSDKHelp.ShowRewardAd("RV_2xHarvest",(detail) =>
          {
              TestView.log("播放完成了:" + detail + "||" + ADHelper.GetVideoState("RV_2xHarvest"));
-             if(detail == RewardVideoStatus.Success) //添加游戏内奖励代码
+             if(detail == RewardVideoStatus.Successed) //添加游戏内奖励代码
              {
                  DoSpeedUpHarvest();
              }

@@ -168,7 +168,7 @@ public class UpdateAllSeedsDialog : AY_DialogView
         ADHelper.ADSDKHelp.ShowRewardAd("RV_2xSeed", (detail) =>
         {
             TestView.log("播放完成了:" + detail + "||" + ADHelper.GetVideoState("RV_2xSeed"));
-            if (detail == RewardVideoStatus.Success) //添加游戏内奖励代码
+            if (detail == RewardVideoStatus.Successed) //添加游戏内奖励代码
             {
                 DoSpeedUpSeeds();
             }

@@ -1,5 +1,4 @@
 using RalbeVex.Public;
-using RalbeVex.Private.Utils;
 
 using UnityEngine;
 

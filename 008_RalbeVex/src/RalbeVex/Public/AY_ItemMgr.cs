@@ -272,7 +272,7 @@ namespace RalbeVex.Public
             {
                 IAPService.Purchase(goods.iap_key, (ret) =>
                 {
-                    if (ret == PurchaseResult.Succeed)
+                    if (ret == PurchaseResult.TSE_SUCCESS)
                         onBuyOrStoreResult.Invoke(goods.iap_key, false);
                     if (callback != null)
                         callback(ret);
@@ -381,7 +381,7 @@ namespace RalbeVex.Public
         public static void Restore(Action<RestoreResult> callback)
         {
             IAPService.Restore((ret) => {
-                if(ret == RestoreResult.Succeed)
+                if(ret == RestoreResult.Success)
                     onBuyOrStoreResult.Invoke(null, true);
                 if (callback != null)
                     callback(ret);

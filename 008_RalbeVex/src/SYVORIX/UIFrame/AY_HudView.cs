@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using RalbeVex.Public;
-using SYVORIX.ViewFrame.Gesture;
 namespace SYVORIX.UIFrame
 {
     public class AY_HudView : AY_UIView

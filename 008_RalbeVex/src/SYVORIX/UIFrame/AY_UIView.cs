@@ -175,7 +175,7 @@ namespace SYVORIX.UIFrame
             var texts = GetLanguageTexts();
             for (int i = 0; i < texts.Length; i++)
             {
-                texts[i].text = AY_Localization.GetViewText(viewName, texts[i].name, null);
+                texts[i].text = AY_Localization.GetViewText(viewName, texts[i].name);
             }
         }
 

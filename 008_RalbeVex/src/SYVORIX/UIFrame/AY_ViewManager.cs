@@ -7,14 +7,9 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using SelbeRix.Analytics.GameAnalytics;
+using static SelbeRix.Analytics.GameAnalytics;
 using SelbeRix.Utils.SimpleJSON;
-using Asset = SelbeRix.App.Asset;
-using Ads = SelbeRix.Ads.Ads;
-using IAP = SelbeRix.IAP.IAP;
-using Product = SelbeRix.IAP.Product;
 using RalbeVex.Public;
-using SYVORIX.Event;
 using SYVORIX.UIFrame;
 
 namespace SYVORIX.UIFrame

@@ -3,7 +3,7 @@ using RalbeVex.Public;
 using RalbeVex.Private;
 using UnityEngine;
 using SelbeRix.Analytics.GTA;
-using SelbeRix.Analytics.GameAnalytics;
+using static SelbeRix.Analytics.GameAnalytics;
 using SelbeRix.Utils;
 
 namespace SelbeRix.External

@@ -1,0 +1,7 @@
+public enum ButtonState
+{
+    None,
+    ShowFeed,
+    ShowSpeed,
+    ShowNoSpeed
+}

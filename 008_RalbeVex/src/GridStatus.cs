@@ -1,0 +1,8 @@
+public enum GridStatus
+{
+    None,
+    isBuilding,
+    Growing,
+    CanCollect,
+    Full
+}

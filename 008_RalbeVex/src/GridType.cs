@@ -1,0 +1,9 @@
+public enum GridType
+{
+    Plant,
+    Animal,
+    Building,
+    Leaf,
+    Seed,
+    Decorate
+}

@@ -1,0 +1,4 @@
+public interface IUIPlayerXP
+{
+    void UpdateUIPlayerXP(int toLevel, float toProgress);
+}

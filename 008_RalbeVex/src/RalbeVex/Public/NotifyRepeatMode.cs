@@ -1,0 +1,9 @@
+namespace RalbeVex.Public
+{
+    public enum NotifyRepeatMode
+    {
+        None,
+        Daily,
+        Monthly
+    }
+}

@@ -1,0 +1,7 @@
+public enum RecipeStatus
+{
+    Idle,
+    Active,
+    InActive,
+    Disable
+}

@@ -1,0 +1,6 @@
+public enum RewardVideoState
+{
+    NotReady,
+    VideoReadyShowTime,
+    AllReady
+}

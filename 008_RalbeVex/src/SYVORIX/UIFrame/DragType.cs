@@ -1,0 +1,9 @@
+namespace SYVORIX.UIFrame
+{
+    //拖动的开始与结束
+    public enum DragType
+    {
+        Start,
+        End
+    }
+}

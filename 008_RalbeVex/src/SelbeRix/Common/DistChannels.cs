@@ -1,0 +1,7 @@
+namespace SelbeRix.Common
+{
+    public enum DistChannels
+    {
+        None
+    }
+}

@@ -1,0 +1,6 @@
+namespace SelbeRix.Common
+{
+    public enum FacebookFunc
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace SelbeRix.Common
+{
+    public enum ParamKey
+    {
+        ItemId,
+        ItemType,
+        Count,
+        Level,
+        PlaySeconds
+    }
+}

@@ -1,0 +1,8 @@
+namespace SelbeRix.Common
+{
+    public enum ViewEventType
+    {
+        Loaded,
+        Closed
+    }
+}

@@ -1,0 +1,4 @@
+public enum ViewEvent
+{
+    PlayOrderParticle
+}

@@ -1,0 +1,79 @@
+// The start: does the engine host's part. It creates what the boot scene holds (the GameApp object and the view
+// root under a Canvas), runs frames, and reads commands on standard input:
+//   tap PATH | drag PATH PATH | wait SECONDS | look | quit      (PATH as `look` prints it)
+using System;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static void Main()
+    {
+        GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster));
+        GameObject viewRoot = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/ViewRoot"), canvas.transform);
+        viewRoot.name = "ViewRoot";
+        new GameObject("GameApp").AddComponent<GameApp>();
+        EngineHost.RunRealtime(0.5f);
+
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                continue;
+            }
+            switch (words[0])
+            {
+                case "tap":
+                    GameObject tapped = Find(words[1]);
+                    if (tapped != null)
+                    {
+                        Pointer.Tap(tapped);
+                    }
+                    break;
+                case "drag":
+                    GameObject dragged = Find(words[1]);
+                    GameObject target = Find(words[2]);
+                    if (dragged != null && target != null)
+                    {
+                        Pointer.Drag(dragged, target);
+                    }
+                    break;
+                case "wait":
+                    EngineHost.RunRealtime(float.Parse(words[1], CultureInfo.InvariantCulture));
+                    continue;
+                case "look":
+                    Console.Write(Look.Screen());
+                    Console.WriteLine();
+                    continue;
+                case "quit":
+                    Quit();
+                    return;
+                default:
+                    Console.Error.WriteLine("unknown command: " + words[0]);
+                    continue;
+            }
+            EngineHost.RunRealtime(0.1f);
+        }
+        Quit();
+    }
+
+    static GameObject Find(string path)
+    {
+        GameObject go = Look.Find(path);
+        if (go == null)
+        {
+            Console.Error.WriteLine("no object at " + path);
+        }
+        return go;
+    }
+
+    static void Quit()
+    {
+        EngineHost.SendToAll("OnApplicationPause", true);
+        EngineHost.SendToAll("OnApplicationQuit", null);
+    }
+}
