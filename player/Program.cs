@@ -1,6 +1,6 @@
 // The start: does the engine host's part. It creates what the boot scene holds (the GameApp object and the view
-// root under a Canvas), runs frames, and reads commands on standard input:
-//   tap PATH | drag PATH PATH | wait SECONDS | look | quit      (PATH as `look` prints it)
+// root under a Canvas, the resource manager), runs frames, and reads commands on standard input:
+//   tap PATH | drag PATH PATH | wait SECONDS | look | quit      (PATH as `look` prints it; it may hold spaces)
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -14,6 +14,7 @@ public static class Program
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster));
         GameObject viewRoot = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/ViewRoot"), canvas.transform);
         viewRoot.name = "ViewRoot";
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/ResourceManager")).name = "[ResourceManager]";
         new GameObject("GameApp").AddComponent<GameApp>();
         EngineHost.RunRealtime(0.5f);
 
@@ -28,15 +29,22 @@ public static class Program
             switch (words[0])
             {
                 case "tap":
-                    GameObject tapped = Find(words[1]);
+                    GameObject tapped = Find(string.Join(" ", words, 1, words.Length - 1));
                     if (tapped != null)
                     {
                         Pointer.Tap(tapped);
                     }
                     break;
                 case "drag":
-                    GameObject dragged = Find(words[1]);
-                    GameObject target = Find(words[2]);
+                    // The split of the words where both paths name objects.
+                    int split = 2;
+                    while (split < words.Length - 1 && (Look.Find(string.Join(" ", words, 1, split - 1)) == null
+                        || Look.Find(string.Join(" ", words, split, words.Length - split)) == null))
+                    {
+                        split++;
+                    }
+                    GameObject dragged = Find(string.Join(" ", words, 1, split - 1));
+                    GameObject target = Find(string.Join(" ", words, split, words.Length - split));
                     if (dragged != null && target != null)
                     {
                         Pointer.Drag(dragged, target);

@@ -51,6 +51,12 @@ public class BuyBuildingDialog : AY_DialogView
         SetBuyBuildingList();
     }
 
+    public override void OnUnload()
+    {
+        base.OnUnload();
+        GoodsManager.onBuyResult.RemoveListener(OnBuyResult);
+    }
+
     private void OnBuyResult(int feedback, int buyId, string goodsId)
     {
         

@@ -341,7 +341,7 @@ public class AnimalGridDetailItem : BaseGridDetailItem
 
         GridStatus gridStatus = gridItem.gridData.status;
 
-        if (gridStatus == GridStatus.Full ||gridStatus == GridStatus.Growing)
+        if (gridStatus == GridStatus.Full ||gridStatus == GridStatus.None)
         {
             timeGroup.SetActive(false);
             SetProgressState();
@@ -372,6 +372,7 @@ public class AnimalGridDetailItem : BaseGridDetailItem
         string content = "{0:D2}:{1:D2}";
         var   timeStr = String.Format(content, hours / 60, hours % 60);
         timeText.text = timeStr;
+        owner.UpdateGemCost(leftSeconds);
     }
     #endregion
 }
@@ -534,7 +535,7 @@ public class RecipeInfoItem : MonoBehaviour
             timeGroup.SetActive(false);
             inputImg.gameObject.SetActive(true);
             SetCreateBtnColor();
-        }else if (recipeStatus == RecipeStatus.Disable)
+        }else if (recipeStatus == RecipeStatus.Disable || recipeStatus == RecipeStatus.InActive)
         {
             btnSpeedUp.gameObject.SetActive(false);
             btnGem.gameObject.SetActive(false);
@@ -565,7 +566,7 @@ public class RecipeInfoItem : MonoBehaviour
         //有原料
         if (ProductUtils.GetProductCount(inputProductType) >= inputNum || GameDebug._uncheckProduct)
         {
-            if (gridItem.gridData.status != GridStatus.Full && gridItem.gridData.status != GridStatus.Growing)
+            if (gridItem.gridData.status == GridStatus.Growing)
             {
                 createBtn.enabled                          = false;
                 createBtnDisableImg.SetActive(true);

@@ -439,7 +439,7 @@ public class ItemGroupManager : MonoSingleton<ItemGroupManager>
         {
             Debug.LogError("暂未处理");
         }
-        if (textEnd == null || text == null)
+        if ((object)textEnd == null || text == null)
             return reward;
         int.TryParse(text.Replace(",", string.Empty), out originalVal);
 

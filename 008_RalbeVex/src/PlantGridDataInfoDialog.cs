@@ -30,6 +30,7 @@ public class PlantGridDataInfoDialog : AY_DialogView
         GameObject targetPrefab = GetPrefab(gridInfo.type);
         GameObject ins = CommonUtils.CreateObject(targetPrefab, container);
         BaseGridDetailItem itemIns = ins.GetComponent<BaseGridDetailItem>();
+        itemIns.Init(gridItem, null);
         needShowTime = gridInfo.type == GridType.Plant;
     }
 

@@ -217,7 +217,7 @@ public class SimpleGridDataInfoDialog : BaseGridDataInfoDialog
             }
             if (feedGroup != null)
             {
-                if (gridItem.gridData.status == GridStatus.Growing)
+                if (gridItem.gridData.status == GridStatus.None)
                 {
                     feedGroup.SetActive(true);
                     SetHarvestText(false);

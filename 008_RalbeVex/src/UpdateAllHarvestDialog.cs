@@ -57,6 +57,12 @@ public class UpdateAllHarvestDialog : AY_DialogView
         gemCost.text = string.Format(btn2Format, useGem.ToString());
     }
 
+    public override void OnUnload()
+    {
+        base.OnUnload();
+        GoodsManager.onBuyResult.RemoveListener(OnBuyResult);
+    }
+
     private void OnBuyResult(int feedback, int buyId, string goodsId)
     {
         viewManager.SetEnable();

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.EventSystems.ExecuteEvents: sends an event to the enabled handlers on an object or up its parents.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -32,7 +33,17 @@ namespace UnityEngine.EventSystems
         {
             List<T> handlers = Handlers<T>(target);
             foreach (T handler in handlers)
-                functor(handler, eventData);
+            {
+                // As Unity: a handler's exception is logged and the event goes on.
+                try
+                {
+                    functor(handler, eventData);
+                }
+                catch (Exception e)
+                {
+                    Messages.Log(e);
+                }
+            }
             return handlers.Count > 0;
         }
 
