@@ -50,7 +50,7 @@ public class ADInsert
 			string number3 = AY_Data.GetString("lastADInsertTime", "dateTime", string.Empty);
 			if ( !string.IsNullOrEmpty(number3))
 			{
-				lastADTime = number3;
+				lastDate = number3;
 			}
 		}catch(Exception e){
 		}

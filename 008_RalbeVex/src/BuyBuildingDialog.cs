@@ -51,12 +51,6 @@ public class BuyBuildingDialog : AY_DialogView
         SetBuyBuildingList();
     }
 
-    public override void OnUnload()
-    {
-        base.OnUnload();
-        GoodsManager.onBuyResult.RemoveListener(OnBuyResult);
-    }
-
     private void OnBuyResult(int feedback, int buyId, string goodsId)
     {
         

@@ -57,12 +57,6 @@ public class UpdateAllHarvestDialog : AY_DialogView
         gemCost.text = string.Format(btn2Format, useGem.ToString());
     }
 
-    public override void OnUnload()
-    {
-        base.OnUnload();
-        GoodsManager.onBuyResult.RemoveListener(OnBuyResult);
-    }
-
     private void OnBuyResult(int feedback, int buyId, string goodsId)
     {
         viewManager.SetEnable();

@@ -56,12 +56,6 @@ public class UpdateAllSeedsDialog : AY_DialogView
         SetVideoBtnState();
     }
 
-    public override void OnUnload()
-    {
-        base.OnUnload();
-        GoodsManager.onBuyResult.RemoveListener(OnBuyResult);
-    }
-
     private void OnBuyResult(int feedback, int buyId, string goodsId)
     {
         viewManager.SetEnable();

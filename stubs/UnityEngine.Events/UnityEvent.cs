@@ -21,8 +21,9 @@ namespace UnityEngine.Events
 
         internal void Remove(Delegate call) => Calls.RemoveAll(c => c.Equals(call));
 
-        // Listeners added or removed while invoking take effect from the next Invoke.
-        internal Delegate[] Snapshot() => Calls.ToArray();
+        // Listeners added or removed while invoking take effect from the next Invoke; as in Unity, a listener whose
+        // target object has been destroyed is not called.
+        internal Delegate[] Snapshot() => Calls.FindAll(c => !(c.Target is UnityEngine.Object o) || o != null).ToArray();
 
         public void RemoveAllListeners() => Calls.Clear();
     }

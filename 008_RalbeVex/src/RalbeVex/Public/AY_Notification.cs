@@ -297,7 +297,7 @@ namespace RalbeVex.Public
         {
             Debugger.LogFormat(logTag, "CleanAllNotification");
 
-            openSource = AY_Android.GetCurrentActivity().CallStatic<string>("GetNotificationSource");
+            openSource = AY_Android.GetCurrentActivity()?.CallStatic<string>("GetNotificationSource");
 
             NotificationClassCallStatic("CleanAllNotifications");
             NotificationClassCallStatic("ClearIntent");

@@ -7,10 +7,11 @@ namespace RalbeVex.Public
         // 上次运行的版本和appcfg里的当前版本不同，就是刚更新（包括首次安装）
         private static bool justUpdated = AY_Data.GetString("sys", KEY_APP_VERSION, string.Empty) != AY_Data.GetString("appcfg", "ver", string.Empty);
 
-        /// <summary>记下当前版本</summary>
+        /// <summary>记下当前版本，启动通知</summary>
         public static void Init()
         {
             AY_Data.SetString("sys", KEY_APP_VERSION, AY_Data.GetString("appcfg", "ver", string.Empty), true);
+            AY_Notification.Init();
         }
 
         public static bool IsJustUpdated()
