@@ -327,7 +327,7 @@ public class ItemGroupManager : MonoSingleton<ItemGroupManager>
         TweenCallback callback = () =>
         {
             GameDebug.Log("itemanim", "tweener completed");
-            tween = null;
+            if (itemId == "gold") coinTweener = null; else gemTweener = null;
         };
 
         leftTime = 0.8f;

@@ -1,0 +1,243 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using RalbeVex.Private;
+using RalbeVex.Public;
+using SelbeRix.Analytics;
+using SelbeRix.IAP;
+using SelbeRix.Utils;
+using SelbeRix.WebView;
+using SYVORIX.UIFrame;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace RalbeVex.Tests
+{
+    /// <summary>The SDK's jobs (ads, audio, analytics, support page, device ids, debug tools) as the game runs them.</summary>
+    public class SdkJobTests
+    {
+        private const string Dialogs = "Canvas/ViewRoot/MainPanel/DialogLayer/";
+
+        private static PlayerData Data => GameManager.Instance.playerDataMgr.playerData;
+
+        /// <summary>A new game in this process: GameManager loads from a fresh save folder.</summary>
+        private static void NewGame()
+        {
+            Game.Start();
+            Game.UseFreshDataFolder();
+            GameManager.Instance.InitDatas();
+        }
+
+        private static AY_DialogView OpenSettings()
+        {
+            AY_ViewManager.main.CloseAllDialog();
+            AY_ViewManager.main.PopupDialogByDef("SettingDialog");
+            Game.Frames(20, 0.05f);
+            return AY_ViewManager.main.GetDialog("SettingDialog");
+        }
+
+        private static void Tap(AY_DialogView dialog, string name)
+        {
+            Pointer.Tap(dialog.GetComponentsInChildren<Transform>().Single(t => t.name == name).gameObject);
+            Game.Frames(1, 0.05f);
+        }
+
+        [Fact]
+        public void AnInterstitialFollowsTheSeventhOrderAndNoOtherComesWithinAMinuteEvenAfterARestart()
+        {
+            Player player = new Player();
+            player.Run("wait 1");
+            // Past the tutorial, six orders delivered, wheat for the next.
+            string prefs = Path.Combine(player.DataPath, "PlayerPrefs.json");
+            File.WriteAllText(prefs, File.ReadAllText(prefs).Replace("\"playerState\":\"0\"", "\"playerState\":\"1\""));
+            string save = Path.Combine(player.DataPath, "save.sav");
+            JObject data = JObject.Parse(File.ReadAllText(save));
+            data["playerData"]["orders"]["completedOrders"] = 6;
+            data["playerData"]["products"] = JObject.Parse("{'10001': {'id': 10001, 'amount': 10}}");
+            File.WriteAllText(save, data.ToString());
+            string shop = $"tap {FarmTests.Screen}BottomGroup/buyBuildingBtn; wait 1";
+
+            player.Run($"wait 1; tap {FarmTests.Orders}OrderItem(Clone)/btn_Claim; wait 1");
+            string delivered = player.Errors;
+            // The second shop visit is an interstitial's turn, but the last one came less than a minute ago.
+            string screen = player.Run($"wait 1; {shop}; tap {Dialogs}BuyBuildingDialog/Btn_Close; wait 1; {shop}; look");
+
+            Assert.Contains("[ad stand-in] interstitial INTER_Order", delivered);
+            Assert.Contains(Dialogs + "BuyBuildingDialog/buildingContainer", screen);
+            Assert.DoesNotContain("[ad stand-in] interstitial", player.Errors);
+            Assert.DoesNotContain("Exception", delivered + player.Errors);
+        }
+
+        [Fact]
+        public void PastFiveOrdersEveryThirdShopVisitBringsAnInterstitialButNoneOnceNoAdsIsBought()
+        {
+            NewGame();
+
+            bool[] belowFive = ShopVisits(4, 2);
+            bool[] pastFive = ShopVisits(5, 3);
+            IAPService.Paid = true;
+            try
+            {
+                GoodsManager.BuyGoods("noads");
+            }
+            finally
+            {
+                IAPService.Paid = false;
+            }
+
+            Assert.Equal(new[] { false, false }, belowFive);
+            Assert.Equal(new[] { false, true, false }, pastFive);
+            Assert.Equal(new[] { false, false }, ShopVisits(5, 2));
+        }
+
+        /// <summary>Shop visits (BuyBuildingDialog asks ADInsert each time) on an install that has shown no interstitial yet.</summary>
+        private static bool[] ShopVisits(int completedOrders, int visits)
+        {
+            foreach (string key in new[] { "key", "number", "dateTime" })
+            {
+                AY_Data.SetString("lastADInsertTime", key, null);
+            }
+            ADInsert rule = new ADInsert();
+            rule.InitAdsShowConditions();
+            Data.orders.completedOrders = completedOrders;
+            return Enumerable.Range(0, visits).Select(_ => rule.ShowInterstitialAdByShop()).ToArray();
+        }
+
+        [Fact]
+        public void AfterAVideoTheNextWaitsHalfAMinuteAfterAGroupOfThreeTheGroupsTenMinutesAndOnANewDayNothing()
+        {
+            Game.Start();
+            int now = (int)ADHelper.getTime();
+            string today = GameManager.GetCurUTCTime().ToString("d");
+            string yesterday = GameManager.GetCurUTCTime().AddDays(-1).ToString("d");
+
+            // saved: group-date-videos in the group-group start-last video (seconds of the day)
+            Assert.Equal(0, WaitForVideo(null));
+            Assert.InRange(WaitForVideo($"0-{today}-1-{now - 100}-{now - 10}"), 19, 20);
+            Assert.InRange(WaitForVideo($"0-{today}-3-{now - 100}-{now - 10}"), 499, 500);
+            Assert.Equal(0, WaitForVideo($"0-{yesterday}-3-{now - 100}-{now - 10}"));
+        }
+
+        /// <summary>Seconds until a reward video may play, for the videos watched so far as the game saved them.</summary>
+        private static float WaitForVideo(string saved)
+        {
+            AY_Data.SetString("video", "videoinfo", saved);
+            ADVideo video = new ADVideo();
+            video.InitVideoShowConditions();
+            video.InitVideoData();
+            return video.NextVideoShowTime(ADHelper.RV_2XSEED);
+        }
+
+        [Fact]
+        public void TheFarmTunePlaysFromTheStartAndTheSettingsSwitchesMuteMusicAndSounds()
+        {
+            Game.Start();
+            AY_DialogView settings = OpenSettings();
+            AudioSource[] audio = Object.FindObjectOfType<AY_AudioMgr>().GetComponentsInChildren<AudioSource>();
+            AudioSource music = audio[0], sound = audio[1];
+            bool playing = music.isPlaying && music.loop && !music.mute && music.volume == 1f;
+
+            Tap(settings, "BGMToggle");
+            bool musicOff = music.mute;
+            Tap(settings, "BGMToggle");
+            Tap(settings, "SoundToggle");
+
+            Assert.True(playing);
+            Assert.True(musicOff);
+            Assert.True(music.isPlaying && !music.mute);
+            Assert.True(sound.mute);
+        }
+
+        [Fact]
+        public void TheShippedGameLogsNoAnalyticsWhileTheGtaTagShowsItsEventsAndAdjustStarts()
+        {
+            NewGame();
+            int gems = GoodsManager.GetItemCount("gem");
+
+            string shipped = Game.Log(() =>
+            {
+                Debugger.SetLogEnable("gta", BuildSettings.IsDebug);
+                GoodsManager.IncreaseGoods("gem", 5, GameItemSourceId.GET_ITEM_SOURCE_PURCHASE);
+            });
+            Debugger.SetLogEnable("gta", true);
+            string log;
+            try
+            {
+                log = Game.Log(() =>
+                {
+                    GameAnalytics.Init(GameApp.gtaService, GameApp.trackData);
+                    GoodsManager.DecreaseGoods("gem", 2, (int)CauseType.speedUpSeeds);
+                    GameManager.Instance.playerDataMgr.AddXp(GameManager.Instance.playerDataMgr.GetXpForNextLevel());
+                });
+            }
+            finally
+            {
+                Debugger.SetLogEnable("gta", BuildSettings.IsDebug);
+            }
+
+            Assert.DoesNotContain("[gta]", shipped);
+            Assert.Contains("[gta] init " + AY_Utils.GetDeviceId() + "|Simulate US|", log);
+            Assert.Contains("[Adjust] start(appToken=hifarm-adjust", log);
+            Assert.Contains($"[gta] item_used gem|2|{gems + 3}|{(int)CauseType.speedUpSeeds}|-1", log);
+            Assert.Contains("[gta] level_up [Level, 2]", log);
+        }
+
+        [Fact]
+        public void ContactOpensTheSupportPageWhichReportsItsClosing()
+        {
+            Game.Start();
+            AY_DialogView settings = OpenSettings();
+            bool shown = false;
+            Debugger.SetLogEnable("gta", true);
+            string log;
+            try
+            {
+                log = Game.Log(() =>
+                {
+                    Tap(settings, "Btn_Contact");
+                    shown = SupportUtils.IsShown();
+                    // the native page's message when the player closes it
+                    Object.FindObjectOfType<HiWebViewHelper>().SendMessage("OnWebViewClose", "");
+                });
+            }
+            finally
+            {
+                Debugger.SetLogEnable("gta", BuildSettings.IsDebug);
+            }
+
+            Assert.True(shown);
+            Assert.False(SupportUtils.IsShown());
+            Assert.Contains("[gta] support_view Loaded", log);
+            Assert.Contains("[gta] support_view Closed", log);
+        }
+
+        [Fact]
+        public void TheDeviceIdIsMadeOnceAndKeptAcrossRestarts()
+        {
+            Game.UseFreshDataFolder();
+
+            string first = (string)Game.AfterRestart("RalbeVex.Public.AY_Utils", "GetDeviceId");
+
+            Assert.Matches("^[0-9a-f]{32}$", first);
+            Assert.Equal(first, Game.AfterRestart("RalbeVex.Public.AY_Utils", "GetDeviceId"));
+        }
+
+        [Fact]
+        public void TheDebugCodesBringUpTheFpsMeterAndTheItemLog()
+        {
+            Game.Start();
+
+            string log = Game.Log(() =>
+            {
+                GameCheat.ExecuteCheatCode("showfps", false);
+                GameCheat.ExecuteCheatCode("showitems", false);
+                Game.Frames(10, 0.05f);
+            });
+
+            Assert.NotNull(Object.FindObjectOfType<AY_FPSInfo>());
+            Assert.NotNull(Object.FindObjectOfType<AY_LogHelper>());
+            Assert.DoesNotContain("Exception", log);
+        }
+    }
+}
