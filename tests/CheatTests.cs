@@ -102,6 +102,22 @@ namespace RalbeVex.Tests
         }
 
         [Fact]
+        public void BehindTheOpenedGateTestAudioOpensTheSoundTestWithARowForEachSound()
+        {
+            CheatDialog.CheatUnlocked = true;
+            AY_ViewManager.main.PopupDialog("CheatDialog", AY_EffectType.None, null);
+            Type("testaudio");
+            CheatDialog.CheatUnlocked = false;
+            string rows = Shown(Dialogs + "TestAudioDialog/m_Container/");
+            Pointer.Tap(Look.Find(Dialogs + "TestAudioDialog/Btn_Close"));
+            Pointer.Tap(Look.Find(Cheat + "Btn_Close"));
+            Game.Frames(10, 0.05f);
+
+            Assert.Contains("m_Container/Hidden/Hidden/m_DisplayText \"Hidden\"", rows);
+            Assert.Contains("m_Container/background/background/m_Dropdown", rows);
+        }
+
+        [Fact]
         public void RichAndPoorShowTheNewCoinsOnTheMenuBarAlsoAfterCoinsHaveFlownIn()
         {
             GameCheat.ExecuteCheatCode("addxp10");

@@ -78,7 +78,23 @@ namespace RalbeVex.Tests
             Assert.Contains(Bakery + "/ItemImage [bakery_0]", screens[1]);
             Assert.Contains(Chicken + "/ItemImage [chicken_0]", screens[1]);
             Assert.Contains(Items + "GridItem 0,-1/ItemImage [flower_pot]", screens[1]);
-            Assert.Contains(Coins + " \"370\"", screens[1]);
+            Assert.Contains(Coins + " \"400\"", screens[1]);
+            Assert.Contains(Gems + " \"15\"", screens[1]);
+        }
+
+        [Fact]
+        public void TheFlowerPotIsPaidInGemsAndTooFewGemsOpenTheShop()
+        {
+            string pot = Dialogs + "BuyBuildingDialog/decorateContainer/BuyBuildingItem(Clone)/priceGroup/Btn_Buy/";
+            string[] screens = Screens(Farm(level: 4, gems: 7), $"tap {Screen}BottomGroup/buyBuildingBtn; wait 1; look; "
+                + $"{Tap(Dialogs + "BuyBuildingDialog/Btn_Close")}; {Buy("decorateContainer")}; {Buy("decorateContainer")}; look");
+
+            Assert.Contains(pot + "gemImg", screens[0]);
+            Assert.Contains(pot + "priceCost \"5\"", screens[0]);
+            Assert.Contains(Items + "GridItem 0,0/ItemImage [flower_pot]", screens[1]);
+            Assert.Contains(Gems + " \"2\"", screens[1]);
+            Assert.Contains(Coins + " \"100\"", screens[1]);
+            Assert.Contains(Shop + "DiamondingContainer/gempack1", screens[1]);
         }
 
         [Fact]
@@ -114,6 +130,20 @@ namespace RalbeVex.Tests
             Assert.Contains(Chicken + "/ItemImage [chicken_0]", screens[1]);
             Assert.Contains(Chicken + "/ItemImage [chicken_1]", screens[2]);
             Assert.DoesNotContain(Dialogs + "AnimalGridDataInfoDialog", screens[2]);
+        }
+
+        [Fact]
+        public void AfterAVideoHasSpedUpOneBuildingTheNextBuildingsVideoButtonWaits()
+        {
+            string second = Items + "GridItem 0,-2";
+            Player player = Farm(level: 4, gold: 500);
+            string[] screens = Screens(player, $"{Buy("buildingContainer")}; {Buy("buildingContainer")}; {Tap(Bakery)}; "
+                + $"{Tap(Building + "simpleContainer/Btn_SpeedUp")}; {Tap(second)}; look; {Tap(Building + "simpleContainer/Btn_SpeedUp")}; look");
+
+            Assert.Contains(Bakery + "/ItemImage [bakery_1]", screens[0]);
+            Assert.Contains(Building + "simpleContainer/Btn_SpeedUp interactable=false", screens[0]);
+            Assert.Contains(second + "/ItemImage [bakery_0]", screens[1]);
+            Assert.Single(player.Errors.Split("[ad stand-in] reward video").Skip(1));
         }
 
         [Fact]
@@ -153,17 +183,33 @@ namespace RalbeVex.Tests
         }
 
         [Fact]
+        public void WhileTheBakeryHoldsReadyBreadAndBakesMoreItsCakeCannotBeStarted()
+        {
+            string cake = Recipe.TrimEnd('/') + "[1]/";
+            Player player = Farm(level: 9, wheat: 5, edit: data => data["products"]["20001"] = JObject.Parse("{'id': 20001, 'amount': 3}"));
+            string[] screens = Screens(player, $"{Buy("buildingContainer")}; {Tap(Bakery)}; {Tap(Building + "simpleContainer/Btn_Gem")}; {Tap(Bakery)}; "
+                + $"{Tap(Recipe + "Btn_Create")}; wait 16; {Tap(Bakery)}; look; {Tap(cake + "Btn_Create")}; look");
+
+            Assert.Contains(Bakery + "/productTip/productImg [bread]", screens[0]);
+            Assert.Contains(cake + "Btn_Create interactable=false", screens[0]);
+            Assert.Contains(Building + "BuildingContainer", screens[1]);
+            JObject products = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(player.DataPath, "save.sav")))["playerData"]["products"];
+            Assert.Equal(3, (int)products["20001"]["amount"]);
+            Assert.Null(products["30001"]);
+        }
+
+        [Fact]
         public void ADecorationIsSoldForItsPrice()
         {
             string[] screens = Screens(Farm(level: 4), $"{Buy("decorateContainer")}; look; {Tap(Bakery)}; "
                 + $"{Tap(Dialogs + "SimpleGridDataInfoDialog/Btn_Delete")}; look; {Tap(Dialogs + "DeleteItemDialog/Btn_Delete")}; wait 1; look");
 
-            Assert.Contains(Coins + " \"70\"", screens[0]);
+            Assert.Contains(Coins + " \"100\"", screens[0]);
             Assert.Contains(Dialogs + "DeleteItemDialog/info \"Remove the flower pot?\"", screens[1]);
             Assert.Contains(Dialogs + "DeleteItemDialog/Btn_Delete/sellText \"+10\"", screens[1]);
             Assert.DoesNotContain(Bakery, screens[2]);
             Assert.DoesNotContain(Dialogs + "SimpleGridDataInfoDialog", screens[2]);
-            Assert.Contains(Coins + " \"80\"", screens[2]);
+            Assert.Contains(Coins + " \"110\"", screens[2]);
         }
 
         [Fact]

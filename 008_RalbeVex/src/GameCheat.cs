@@ -245,6 +245,7 @@ public class GameCheat
             {
                 bShowSuccessDlg = true;
                 GameDebug._audio_test = true;
+                SYVORIX.UIFrame.AY_ViewManager.main.PopupDialogByDef("TestAudioDialog");
             }
             break;
 

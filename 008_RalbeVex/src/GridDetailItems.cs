@@ -566,7 +566,7 @@ public class RecipeInfoItem : MonoBehaviour
         //有原料
         if (ProductUtils.GetProductCount(inputProductType) >= inputNum || GameDebug._uncheckProduct)
         {
-            if (gridItem.gridData.status == GridStatus.Growing)
+            if (gridItem.gridData.status != GridStatus.Full && gridItem.gridData.status != GridStatus.None)
             {
                 createBtn.enabled                          = false;
                 createBtnDisableImg.SetActive(true);

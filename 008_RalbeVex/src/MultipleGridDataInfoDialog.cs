@@ -77,6 +77,7 @@ public class MultipleGridDataInfoDialog : BaseGridDataInfoDialog
 
 
         videoState = ADHelper.GetVideoState("RV_InitPlant");
+        SetSpeedUpButtonState(videoState);
         SetSpeedUpStage();
 
         setADTag();

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass: each call is logged with its arguments and
-// answers the default (a Java object result is another such stand-in, so call chains go on).
+// answers the default (a Java object result is another such stand-in, so call chains go on); a file's absolute path
+// is the save folder, Application.persistentDataPath.
 using System.Linq;
 
 namespace UnityEngine
@@ -57,6 +58,11 @@ namespace UnityEngine
         private T Log<T>(string member, object[] args)
         {
             Log(member, args);
+            if (member == "getAbsolutePath")
+            {
+                // The app's files folder (getFilesDir, getExternalFilesDir): the save folder.
+                return (T)(object)Application.persistentDataPath;
+            }
             return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + member) : default;
         }
 
