@@ -1,3 +1,8 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using RalbeVex.Private;
 using RalbeVex.Public;
 using UnityEngine;
@@ -42,22 +47,85 @@ namespace RalbeVex.Tests
         }
 
         [Fact]
-        public void RedeemWithoutItsServerEndsInTheNetworkErrorAlert()
+        public void RedeemCodesGiveGoldOrRestoreALevelOnceAndAUsedCodeGetsTheServersError()
         {
+            Game.Start();
             Game.UseFreshDataFolder();
-            int result = 0;
+            GameManager.Instance.InitDatas();
+            int gold = AY_ItemMgr.GetItemCount("gold");
+            using (Process server = StartRedeemServer(@"{
+                'GOLD100': {'complete_msg': '100 coins for you!', 'actions': '[{\'action\':\'get_item\',\'item_name\':\'gold\',\'value\':100}]'},
+                'LEVEL4': {'complete_msg': '', 'actions': '[{\'action\':\'restore_level\',\'value\':\'4\'}]'}}".Replace('\'', '"')))
+            {
+                (int result, string log) first = Redeem("GOLD100");
+                int goldAfterFirst = AY_ItemMgr.GetItemCount("gold");
+                (int result, string log) again = Redeem("GOLD100");
+                (int result, string log) level = Redeem("LEVEL4");
+                server.Kill();
 
+                Assert.Equal((0, gold + 100), (first.result, goldAfterFirst));
+                Assert.Contains("[alert] " + AY_LocalizationForAY.localizationInfo.RedeemSuccessTitle + ": 100 coins for you!", first.log);
+                Assert.Equal((4, gold + 100), (again.result, AY_ItemMgr.GetItemCount("gold")));
+                Assert.Contains("[alert] " + AY_LocalizationForAY.localizationInfo.RedeemErrorTitle + ": This code has already been redeemed.", again.log);
+                Assert.Equal((0, 4), (level.result, GameManager.Instance.playerDataMgr.playerData.level));
+                Assert.Contains("[alert] " + AY_LocalizationForAY.localizationInfo.RedeemSuccessTitle + ": " + AY_LocalizationForAY.localizationInfo.RedeemSuccessMsg, level.log);
+            }
+        }
+
+        [Fact]
+        public void RedeemWithNothingListeningAtItsServerEndsInTheNetworkErrorAlert()
+        {
+            PointRedeemAt(FreePort());
+
+            (int result, string log) = Redeem("CODE1");
+
+            Assert.Equal(3, result);
+            Assert.Contains("[alert] " + AY_LocalizationForAY.localizationInfo.RedeemErrorTitle + ": " + AY_LocalizationForAY.localizationInfo.RedeemErrorMsgNet, log);
+        }
+
+        /// <summary>Redeems a code as the SDK's caller does: the callback's result and what was logged (the alert).</summary>
+        private static (int, string) Redeem(string code)
+        {
+            int result = -1;
             string log = Game.Log(() =>
             {
-                AY_Redeem.FetchRedeem("CODE1", ret => result = ret);
-                for (int i = 0; i < 100 && result == 0; i++)
+                AY_Redeem.FetchRedeem(code, ret => result = ret);
+                for (int i = 0; i < 100 && result < 0; i++)
                 {
                     EngineHost.RunRealtime(0.1f);
                 }
             });
+            return (result, log);
+        }
 
-            Assert.Equal(3, result);
-            Assert.Contains("[alert] " + AY_LocalizationForAY.localizationInfo.RedeemErrorTitle + ": " + AY_LocalizationForAY.localizationInfo.RedeemErrorMsgNet, log);
+        /// <summary>Starts the stand-in redeem server (stubs/RedeemServer) with these codes and points the redeem address at it.</summary>
+        private static Process StartRedeemServer(string codes)
+        {
+            int port = FreePort();
+            string file = Path.Combine(Directory.CreateTempSubdirectory("redeem").FullName, "codes.json");
+            File.WriteAllText(file, codes);
+            Process server = Process.Start(new ProcessStartInfo("dotnet", $"{Path.Combine(AppContext.BaseDirectory, "RedeemServer.dll")} {port} {file}")
+            {
+                RedirectStandardOutput = true
+            });
+            server.StandardOutput.ReadLine();
+            PointRedeemAt(port);
+            return server;
+        }
+
+        /// <summary>The setting that sends the redeem server's address (AY_Redeem.serverUrl) to this machine.</summary>
+        private static void PointRedeemAt(int port)
+        {
+            Environment.SetEnvironmentVariable("WWW_HOSTS", $"https://redeem.example/=http://127.0.0.1:{port}/");
+        }
+
+        private static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
     }
 }

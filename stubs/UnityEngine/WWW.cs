@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.WWW and WWWForm: the request goes out through HttpClient in the background (with no
-// network it ends in its error); a coroutine that yields it waits until it is done.
+// network it ends in its error); a coroutine that yields it waits until it is done. The setting WWW_HOSTS, like a
+// hosts file, sends an address to another: "FROM=TO …" puts TO in place of an address's start FROM, e.g.
+// WWW_HOSTS="https://redeem.example/=http://127.0.0.1:8123/" for the stand-in redeem server on this machine.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -42,7 +44,20 @@ namespace UnityEngine
 
         private WWW(string url, HttpContent content, Dictionary<string, string> headers)
         {
-            Task.Run(() => Send(url, content, headers));
+            Task.Run(() => Send(Mapped(url), content, headers));
+        }
+
+        private static string Mapped(string url)
+        {
+            foreach (string pair in (Environment.GetEnvironmentVariable("WWW_HOSTS") ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries))
+            {
+                int split = pair.IndexOf('=');
+                if (split > 0 && url.StartsWith(pair.Substring(0, split)))
+                {
+                    return pair.Substring(split + 1) + url.Substring(split);
+                }
+            }
+            return url;
         }
 
         public bool isDone => done;
