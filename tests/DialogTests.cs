@@ -186,9 +186,14 @@ namespace RalbeVex.Tests
         public void WhileTheBakeryHoldsReadyBreadAndBakesMoreItsCakeCannotBeStarted()
         {
             string cake = Recipe.TrimEnd('/') + "[1]/";
-            Player player = Farm(level: 9, wheat: 5, edit: data => data["products"]["20001"] = JObject.Parse("{'id': 20001, 'amount': 3}"));
-            string[] screens = Screens(player, $"{Buy("buildingContainer")}; {Tap(Bakery)}; {Tap(Building + "simpleContainer/Btn_Gem")}; {Tap(Bakery)}; "
-                + $"{Tap(Recipe + "Btn_Create")}; wait 16; {Tap(Bakery)}; look; {Tap(cake + "Btn_Create")}; look");
+            // Of its two breads the bakery has baked one (16 of 30 seconds).
+            Player player = Farm(level: 9, edit: data =>
+            {
+                data["products"]["20001"] = JObject.Parse("{'id': 20001, 'amount': 3}");
+                ((JArray)data["gridDatas"]).Add(JObject.Parse("{'$type': 'BuildingGridData, Assembly-CSharp', 'IdNum': 2001, 'm_level': 1, 'timer': 16, "
+                    + "'gridPosition': {'X': 0, 'Y': 0}, 'curRecipeId': 201}"));
+            });
+            string[] screens = Screens(player, $"{Tap(Bakery)}; look; {Tap(cake + "Btn_Create")}; look");
 
             Assert.Contains(Bakery + "/productTip/productImg [bread]", screens[0]);
             Assert.Contains(cake + "Btn_Create interactable=false", screens[0]);
