@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using SelbeRix.IAP;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace RalbeVex.Tests
@@ -165,6 +166,32 @@ namespace RalbeVex.Tests
             Assert.All(order.requirements, need => Assert.Equal(1, ProductUtils.GetProductCount(need.Key)));
             Assert.Equal((gold + order.rewardGold, order.rewardXp), (GoodsManager.GetItemCount("gold"), Player.curXpLeft));
             Assert.DoesNotContain(order, Player.orders.activeOrders);
+        }
+
+        [Fact]
+        public void RewardedGoldCountsUpOnTheMenuBarWithoutAFlightAndFliesFromTheGivenOffset()
+        {
+            const string Goods = "Canvas/ViewRoot/MainPanel/ScreenLayer/PlayScreen/MenuBar/Goods/";
+            ItemGroupManager coins = ItemGroupManager.Instance;
+            Game.Frames(30, 0.1f);
+            ItemGroupManager.coinTextEnd = GoodsManager.coinCount;
+            ItemGroupManager.gemTextEnd = GoodsManager.gemCount;
+            coins.UpdateCoinTextImmediately();
+            string gems = Look.Find(Goods + "targetEnergy/gemText").GetComponent<TMPro.TextMeshProUGUI>().text;
+
+            GoodsManager.IncreaseGoods("gold", 50, GameItemSourceId.GET_ITEM_SOURCE_PURCHASE);
+            coins.ItemIncreaseNoMoveAnim("gold", 50);
+            Game.Frames(30, 0.1f);
+            string gold = Look.Find(Goods + "targetCoin/coinText").GetComponent<TMPro.TextMeshProUGUI>().text;
+            Transform from = Look.Find(Goods + "targetCoin").transform;
+            coins.ItemIncrease(from, new Vector3(10, 5, 0), "gold");
+            ItemAnim flight = coins.itemContainer.GetChild(coins.itemContainer.childCount - 1).GetComponent<ItemAnim>();
+            Vector2 start = flight.originalTrans.position;
+            Game.Frames(30, 0.1f);
+
+            Assert.Equal(((Vector2)from.TransformPoint(new Vector3(10, 5, 0))).ToString(), start.ToString());
+            Assert.Equal($"{GoodsManager.GetItemCount("gold"):N0}", gold);
+            Assert.Equal(gems, Look.Find(Goods + "targetEnergy/gemText").GetComponent<TMPro.TextMeshProUGUI>().text);
         }
 
         [Fact]

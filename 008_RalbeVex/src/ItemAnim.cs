@@ -111,12 +111,12 @@ public class ItemAnim : MonoBehaviour
         curReward = reward;
         InitSprite(itemId);
         originalTrans.gameObject.SetActive(false);
-        targetRectTrans.position = ItemGroupManager.Instance.targetEnergy.transform.position;
+        targetRectTrans.position = (itemId == "gold" ? ItemGroupManager.Instance.targetCoin : ItemGroupManager.Instance.targetEnergy).transform.position;
        
 
         gameObject.SetActive(true);
         StopAllCoroutines();
-        StartCoroutine(StartNoCoinFly(callback));
+        StartCoroutine(StartNoCoinFly(itemId, callback));
     }
     
     private void SetTagInfo(int reward)
@@ -262,10 +262,10 @@ public class ItemAnim : MonoBehaviour
         EndCoinFly(callback);
     }
     
-    private IEnumerator StartNoCoinFly(UnityAction callback = null)
+    private IEnumerator StartNoCoinFly(string itemId, UnityAction callback = null)
     {
         GameDebug.Log("Test","修改itemId");
-        ItemGroupManager.Instance.TextTween("gem", curReward);
+        ItemGroupManager.Instance.TextTween(itemId, curReward);
         yield return StartCoroutine(PlayTargetCoinParticle(flyTime * 0.8f));
         EndCoinFly(callback);
     }
@@ -339,6 +339,7 @@ public class ItemAnim : MonoBehaviour
     private IEnumerator Move(RectTransform moveTrans, float delay, Vector3 startPos, string itemId)
     {
         float time = 0;
+        yield return new WaitForSeconds(delay);
 
         moveTrans.SetAsLastSibling();
         Vector3 aimPos = targetRectTrans.anchoredPosition -

@@ -182,8 +182,8 @@ public class ItemGroupManager : MonoSingleton<ItemGroupManager>
 
         if (offSet != Vector3.zero)
         {
-            var tmp = startTransform.InverseTransformPoint(offSet);
-            pos = GetScreenPos(tmp);
+            var tmp = startTransform.TransformPoint(offSet);
+            pos = tmp;
         }
         else
         {
@@ -229,7 +229,7 @@ public class ItemGroupManager : MonoSingleton<ItemGroupManager>
 
         AnimCount++;
 
-        int targetNum = 0;
+        int targetNum = CalcTextEnd(itemId, reward);
 
         if (needPopupUp)
         {
