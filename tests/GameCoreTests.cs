@@ -195,6 +195,15 @@ namespace RalbeVex.Tests
         }
 
         [Fact]
+        public void CoinArithmeticKeepsWholeNumbersAndComparesWithNull()
+        {
+            SNum none = null;
+
+            Assert.Equal((4, 3, 3), (((new SNum(7) / 2) + 1).GetInt(), ((new SNum(13) * 0.25f) + 0).GetInt(), ((new SNum(10) / 3f) + 0).GetInt()));
+            Assert.True(none == null && !(new SNum(1) == null) && new SNum(1) != none && null != new SNum(0));
+        }
+
+        [Fact]
         public void SaveThenLoadGivesTheSamePlayerAndMapBack()
         {
             BuildingGridData bakery = Place(new BuildingGridData(2001, 0, new IntVector2(1, 1), GameManager.GetCurTime()));

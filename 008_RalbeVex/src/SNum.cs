@@ -73,17 +73,17 @@ public class SNum
 
     public static SNum operator *(SNum num1, float num2)
     {
-        return new SNum((int.Parse(num1.num) * (num2)).ToString());
+        return new SNum(((int)(int.Parse(num1.num) * (num2))).ToString());
     }
 
     public static SNum operator /(SNum num1, int num2)
     {
-        return new SNum((int.Parse(num1.num) * 1f/ (num2)).ToString());
+        return new SNum((int.Parse(num1.num) / (num2)).ToString());
     }
 
     public static SNum operator /(SNum num1, float num2)
     {
-        return new SNum((int.Parse(num1.num) / (num2)).ToString());
+        return new SNum(((int)(int.Parse(num1.num) / (num2))).ToString());
     }
 
     public static bool operator >=(SNum num1, SNum num2)
@@ -108,6 +108,8 @@ public class SNum
 
     public static bool operator ==(SNum num1, SNum num2)
     {
+        if ((object)num1 == null || (object)num2 == null)
+            return (object)num1 == (object)num2;
         return num1.GetInt() == num2.GetInt();
     }
 
@@ -118,7 +120,7 @@ public class SNum
 
     public static bool operator !=(SNum num1, SNum num2)
     {
-        return num1.GetInt() != num2.GetInt();
+        return !(num1 == num2);
     }
 
     public static bool operator !=(SNum num1, int num2)
