@@ -34,6 +34,22 @@ namespace RalbeVex.Tests
         }
 
         [Fact]
+        public void OldCountsMoveOnlyIntoItemsWithNoRecordAndAskingASourceCountRecordsNothing()
+        {
+            Game.UseFreshDataFolder();
+            AY_Data.SetInt("apprecorder", "ticket", 4, false);
+            AY_Data.SetInt("apprecorder", "stamp", 4, false);
+            AY_ItemMgr.ReceiveItem("stamp", 1, null);
+
+            AY_ItemMgr.TransferItemDataToNewSrc("apprecorder", "ticket", "stamp");
+            int coupons = AY_ItemMgr.GetSourceCount("coupon", AY_ItemMgr.GET_ITEM_SOURCE_PURCHASE);
+            AY_ItemMgr.SaveItemRecorder();
+
+            Assert.Equal((4, 1, 0), (AY_ItemMgr.GetItemCount("ticket"), AY_ItemMgr.GetItemCount("stamp"), coupons));
+            Assert.DoesNotContain("coupon", File.ReadAllText(Path.Combine(Application.persistentDataPath, "ay_item_recorder.jsn")));
+        }
+
+        [Fact]
         public void DataSurvivesAReloadWhetherSavedAtOnceOrWhenTheAppPauses()
         {
             Game.UseFreshDataFolder();

@@ -175,7 +175,7 @@ namespace RalbeVex.Public
             foreach (string itemId in itemIds)
             {
                 int oldItemCount = AY_Data.GetInt(oldItemRecorder, itemId, noData);
-                int currItemCount = GetItemCount(itemId);
+                int currItemCount = allItems.itemList.Exists((p) => { return p.itemID == itemId; }) ? GetItemCount(itemId) : noData;
 
                 if (oldItemCount != noData && oldItemCount >= 0 && currItemCount == noData)
                     SetItemCount(itemId, oldItemCount, false);    
@@ -372,7 +372,9 @@ namespace RalbeVex.Public
 
         public static AY_ItemSrcInfo GetSourceInfo(string itemId, int source)
         {
-            AY_ItemInfo itemInfo = GetAddItemInfo(itemId);
+            AY_ItemInfo itemInfo = allItems.itemList.Find((p) => { return p.itemID == itemId; });
+            if (itemInfo == null)
+                return null;
 
             AY_ItemSrcInfo itemSrcInfo = itemInfo.srcDetails.Find((p) => { return p.srcID == source; });
             return itemSrcInfo;
