@@ -280,7 +280,10 @@ public class PlayerDataMgr {
         }
 
         productPlantList.Sort(delegate (ProductInfo a, ProductInfo b) {
-            return productDic[b].CompareTo(productDic[a]);
+            int countA, countB;
+            productDic.TryGetValue(a, out countA);
+            productDic.TryGetValue(b, out countB);
+            return countB.CompareTo(countA);
         });
         return productPlantList;
     }
