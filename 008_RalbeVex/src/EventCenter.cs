@@ -22,7 +22,9 @@ public class EventCenter: Singleton<EventCenter> {
 				dic = new Dictionary<ViewEvent, List<callBack>>();
 			}
 			if(dic.ContainsKey(e)) {
-				dic[e].Add(c);
+				if(!dic[e].Contains(c)) {
+					dic[e].Add(c);
+				}
 			} else {
 				List<callBack> callbacks = new List<callBack>();
 				if(!callbacks.Contains(c)) {
@@ -58,7 +60,7 @@ public class EventCenter: Singleton<EventCenter> {
 				dic = new Dictionary<ViewEvent, List<callBack>>();
 			}
 			if (dic.ContainsKey (e) && dic[e].Count > 0) {
-				List<callBack> callbacks = dic[e];
+				List<callBack> callbacks = new List<callBack>(dic[e]);
 				for (int i = 0; i < callbacks.Count; i++) {
 					if (callbacks[i] != null) {
 						callbacks[i] (o);

@@ -49,6 +49,7 @@ public class GameObjectManager {
 		if (library.ContainsKey (name) && library [name].Count > 0) {
 			target = library [name] [0];
 			library [name].RemoveAt (0);
+			nowCount--;
 		} else if (prefab != null) {
 			target = GameObject.Instantiate (prefab);
             target.name = name;
