@@ -213,6 +213,13 @@ namespace RalbeVex.Tests
         }
 
         [Fact]
+        public void TheSupportPageOpensAlsoBeforeAnalyticsStarts()
+        {
+            // a restarted app's SDK, before GameApp has handed GameAnalytics its track service
+            Assert.Null(Game.AfterRestart("SelbeRix.WebView.SupportUtils", "ShowSupport", new object[] { null }));
+        }
+
+        [Fact]
         public void TheDeviceIdIsMadeOnceAndKeptAcrossRestarts()
         {
             Game.UseFreshDataFolder();

@@ -60,7 +60,7 @@ namespace SelbeRix.WebView
 			supportCallback = callback;
 			string supportUrl = "https://support.example/sp/";
 
-			string url = $"{supportUrl}?rt={GameAnalytics.TrackService.GetTrackCodeForSupport()}";
+			string url = $"{supportUrl}?rt={GameAnalytics.TrackService?.GetTrackCodeForSupport()}";
 			LoadURL(url);
 			GameAnalytics.TrackService?.LogSupportViewEvent(ViewEventType.Loaded);
 		}
