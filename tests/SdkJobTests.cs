@@ -184,6 +184,18 @@ namespace RalbeVex.Tests
         }
 
         [Fact]
+        public void AdjustStartsAlsoWhenItsSavedAttributionIsBroken()
+        {
+            Game.Start();
+            Game.UseFreshDataFolder();
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "gta_adjust_file.json"), "{\"fromAdProvider\":\"goo");
+
+            string log = Game.Log(() => GameAnalytics.Init(GameApp.gtaService, GameApp.trackData));
+
+            Assert.Contains("[Adjust] start(appToken=hifarm-adjust", log);
+        }
+
+        [Fact]
         public void ContactOpensTheSupportPageWhichReportsItsClosing()
         {
             Game.Start();

@@ -90,7 +90,14 @@ namespace SelbeRix.External
             string srcGtaAdjustData = AY_File.ReadFromFile(gtaAdjustFile);
             if (!string.IsNullOrEmpty(srcGtaAdjustData))
             {
-                gtaAdjustData = JsonUtility.FromJson<GTAAdjustData>(srcGtaAdjustData);
+                try
+                {
+                    gtaAdjustData = JsonUtility.FromJson<GTAAdjustData>(srcGtaAdjustData);
+                }
+                catch (System.Exception)
+                {
+                    gtaAdjustData = new GTAAdjustData();
+                }
             }
             else
             {
