@@ -130,6 +130,20 @@ namespace RalbeVex.Tests
         }
 
         [Fact]
+        public void PastMidnightTodaysPlaySecondsStartAgain()
+        {
+            Game.Start();
+            Game.Frames(30, 0.1f);
+            // the day's count began a second before midnight
+            GameApp.TodayStartTime = System.DateTime.Today.AddSeconds(-1);
+
+            Game.Frames(12, 0.1f);
+
+            Assert.Equal(System.DateTime.Today, GameApp.TodayStartTime);
+            Assert.InRange(AY_Helper.TodayPlaySeconds, 0f, 2f);
+        }
+
+        [Fact]
         public void TheFarmTunePlaysFromTheStartAndTheSettingsSwitchesMuteMusicAndSounds()
         {
             Game.Start();

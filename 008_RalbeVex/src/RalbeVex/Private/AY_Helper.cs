@@ -82,8 +82,8 @@ namespace RalbeVex.Private
                     playSeconds += Time.unscaledTime - lastCheckTime;
                     todayPlaySeconds += Time.unscaledTime - lastCheckTime;
                 }
-                TimeSpan span = DateTime.Now.Subtract(GameApp.TodayStartTime);
-                if (span.Days > 1)
+                TimeSpan span = DateTime.Now.Date.Subtract(GameApp.TodayStartTime.Date);
+                if (span.Days >= 1)
                 {
                     todayPlaySeconds = 0;
                     RalbeVex.Public.AY_Data.SetString("video", "videoinfo", null);
