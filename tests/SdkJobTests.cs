@@ -164,6 +164,18 @@ namespace RalbeVex.Tests
         }
 
         [Fact]
+        public void ATextTakesItsArgumentAndALanguageWithNoTextsFallsBackToEnglish()
+        {
+            string text = AY_Localization.GetText("NoSuchText", "7");
+            AY_LocalizationForAY.ChangeLanguage("xx");
+            string ok = AY_LocalizationForAY.localizationInfo.BtnOK;
+            AY_LocalizationForAY.ChangeLanguage("en");
+
+            Assert.Equal("Unknow7", text);
+            Assert.Equal("OK", ok);
+        }
+
+        [Fact]
         public void TheShippedGameLogsNoAnalyticsWhileTheGtaTagShowsItsEventsAndAdjustStarts()
         {
             NewGame();

@@ -92,7 +92,7 @@ public abstract class AY_Localization
         if (!init)
             InitLanguage();
 
-        var str = GetText(key, (string)null);
+        var str = GetText(key);
 
         return String.Format(str, dyncStrings);
     }
@@ -102,12 +102,12 @@ public abstract class AY_Localization
     /// </summary>
     /// <param name="key"></param>
     /// <returns></returns>
-    public static string GetText(string key, string def = null)
+    public static string GetText(string key)
     {
         if (!init)
             InitLanguage();
 
-        string ret = AY_Data.GetString(Language, key, def);
+        string ret = AY_Data.GetString(Language, key);
         if (string.IsNullOrEmpty(ret))
         {
             ret = "Unknow{0}";

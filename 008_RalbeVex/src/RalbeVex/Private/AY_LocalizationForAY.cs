@@ -78,7 +78,13 @@ namespace RalbeVex.Private
         private static void Init()
         {
             currentLanguage = AY_Data.GetString("sys", KEY_CURRENT_LANGUAGE, "en");
-            string jsonStr = Resources.Load<TextAsset>(string.Format(languagePathFormat, currentLanguage)).text;
+            TextAsset asset = Resources.Load<TextAsset>(string.Format(languagePathFormat, currentLanguage));
+            if (asset == null)
+            {
+                currentLanguage = "en";
+                asset = Resources.Load<TextAsset>(string.Format(languagePathFormat, currentLanguage));
+            }
+            string jsonStr = asset.text;
             localizationInfo = JsonUtility.FromJson<AY_LocalizationInfoForAY>(jsonStr);
         }
 
