@@ -47,6 +47,19 @@ namespace RalbeVex.Tests
         }
 
         [Fact]
+        public void AShareWithAScreenshotSavesTheImageItShares()
+        {
+            Game.Start();
+            Game.UseFreshDataFolder();
+            int result = -1;
+
+            AY_Share.ShareWithTexture("Hi Farm", "My farm", "http://share-link.example/", new Texture2D(), ret => result = ret);
+
+            Assert.Single(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "images"), "share_image_*.png"));
+            Assert.Equal(AY_Share.RESULE_CODE_FAILED, result);
+        }
+
+        [Fact]
         public void RedeemCodesGiveGoldOrRestoreALevelOnceAndAUsedCodeGetsTheServersError()
         {
             Game.Start();

@@ -50,14 +50,14 @@ namespace RalbeVex.Public
         {
             GameAnalytics.TrackService.LogShare("classics", message, string.Empty);
             callback = CreateCallback("classsic", callback);
-            ShareAllContentAndroid(title, message + "\n" + url, null, null, callback);
+            ShareAllContent(title, message + "\n" + url, null, texture, callback);
         }
 
         public static void ShareWithStreamingAssets(string title, string message, string url, string imageName, System.Action<int> callback = null)
         {
             GameAnalytics.TrackService.LogShare("classics", message, string.Empty);
             callback = CreateCallback("classsic", callback);
-            ShareAllContentAndroid(title, message + "\n" + url, null, null, callback);
+            ShareAllContentAndroid(title, message + "\n" + url, null, Path.Combine(Application.streamingAssetsPath, imageName), callback);
         }
 
         /// <summary> Content包括分享的文本信息和图像信息
