@@ -221,7 +221,7 @@ public class GameDebug
     {
         if (_debug)
         {
-            LogError(logTag, string.Format(format, args), context);
+            LogError(logTag.ToLower(), string.Format(format, args), context);
         }
     }
 
@@ -233,7 +233,7 @@ public class GameDebug
     {
         if (_debug)
         {
-            LogWarning(logTag, message, null);
+            LogWarning(logTag.ToLower(), message, null);
         }
     }
 
@@ -264,7 +264,7 @@ public class GameDebug
     {
         if (_debug)
         {
-            LogWarning(logTag, string.Format(format, args), context);
+            LogWarning(logTag.ToLower(), string.Format(format, args), context);
         }
     }
 
@@ -310,8 +310,7 @@ public class GameDebug
             return GameDebug.internalStoragePath;
         }
 
-        if (Application.platform != RuntimePlatform.WindowsEditor
-            && Application.platform != RuntimePlatform.OSXEditor)
+        if (Application.platform == RuntimePlatform.Android)
         {
             var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             var currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
@@ -334,8 +333,7 @@ public class GameDebug
 
     private static void LogClassCallStatic(string methodName, params System.Object[] args)
     {
-        if (Application.platform != RuntimePlatform.WindowsEditor
-            && Application.platform != RuntimePlatform.OSXEditor
+        if (Application.platform == RuntimePlatform.Android
             && GameDebug.unityLogClass == null)
         {
             GameDebug.unityLogClass = new AndroidJavaClass(GameDebug.unityLogClassName);
