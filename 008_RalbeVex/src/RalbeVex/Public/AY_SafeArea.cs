@@ -24,11 +24,11 @@ namespace RalbeVex.Public
             float safeWidth = Screen.height;
             if(alsoAndroid &&  (safeWidth / safeHeight) > 2)
             {
-              	//通知栏高度：rect.yMin
+              	//通知栏高度：Screen.height - rect.yMax（y从底部算起）
                	y = (int)(safeWidth / 20);
                	safeWidth -= y;
             }
-            return new Rect(0, y, safeHeight, safeWidth);
+            return new Rect(0, 0, safeHeight, safeWidth);
         }
 
         // Start is called before the first frame update
