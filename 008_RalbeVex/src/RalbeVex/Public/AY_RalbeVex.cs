@@ -7,6 +7,11 @@ namespace RalbeVex.Public
         // 上次运行的版本和appcfg里的当前版本不同，就是刚更新（包括首次安装）
         private static bool justUpdated = AY_Data.GetString("sys", KEY_APP_VERSION, string.Empty) != AY_Data.GetString("appcfg", "ver", string.Empty);
 
+        // 有静态构造函数，上面的比较就在第一次用到本类时、Init记下当前版本之前进行
+        static AY_RalbeVex()
+        {
+        }
+
         /// <summary>记下当前版本，启动通知</summary>
         public static void Init()
         {
