@@ -51,7 +51,14 @@ public static class Program
                     }
                     break;
                 case "wait":
-                    EngineHost.RunRealtime(float.Parse(words[1], CultureInfo.InvariantCulture));
+                    if (words.Length > 1 && float.TryParse(words[1], CultureInfo.InvariantCulture, out float seconds))
+                    {
+                        EngineHost.RunRealtime(seconds);
+                    }
+                    else
+                    {
+                        Console.Error.WriteLine("wait needs SECONDS");
+                    }
                     continue;
                 case "look":
                     Console.Write(Look.Screen());

@@ -45,7 +45,7 @@ namespace SelbeRix.Device.Android
 			get {
 				if( string.IsNullOrEmpty(DeviceUtils.deviceInfo.GoogleAdId) ) {
 					DeviceUtils.deviceInfo.GoogleAdId = CodingUtils.ReplaceNoneHex(AndroidUtils.GetGoogleAdvertiseID());
-					if(string.IsNullOrEmpty(DeviceUtils.deviceInfo.GoogleAdId)) {
+					if(CodingUtils.IsStringNullEmptyOrAllZero(DeviceUtils.deviceInfo.GoogleAdId)) {
 						DeviceUtils.deviceInfo.GoogleAdId = CodingUtils.GenerateRandomId();
 					}
 					
@@ -58,7 +58,7 @@ namespace SelbeRix.Device.Android
 
 		public int DeviceType {
 			get {
-				if( (Screen.width/Screen.dpi > 5 || Screen.height/Screen.dpi > 5) ) { 	// Tablette
+				if( Screen.dpi > 0 && (Screen.width/Screen.dpi > 5 || Screen.height/Screen.dpi > 5) ) { 	// Tablette
 					return 2;
 				} else { 																// Téléphone
 					return 1;

@@ -116,7 +116,7 @@ public class GameManager : MonoSingleton<GameManager>
 
     void OnApplicationPause(bool pause)
     {
-        if (pause)
+        if (pause && inited)
         {
             saveMgr.Save();
         }
@@ -124,7 +124,7 @@ public class GameManager : MonoSingleton<GameManager>
 
     void OnApplicationFocus(bool focus)
     {
-        if (!focus)
+        if (!focus && inited)
         {
             saveMgr.Save();
         }
@@ -132,6 +132,9 @@ public class GameManager : MonoSingleton<GameManager>
 
     void OnApplicationQuit()
     {
-        saveMgr.Save();
+        if (inited)
+        {
+            saveMgr.Save();
+        }
     }
 }

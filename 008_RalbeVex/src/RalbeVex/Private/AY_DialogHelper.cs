@@ -36,8 +36,7 @@ namespace RalbeVex.Private {
 
 		void OnApplicationPause (bool pauseStatus) {
 			if (pauseStatus) {
-				if (Application.platform != RuntimePlatform.OSXEditor &&
-					Application.platform != RuntimePlatform.WindowsEditor) {
+				if (Application.platform == RuntimePlatform.Android) {
 					if (nativeDialogClass == null) {
 						nativeDialogClass = new AndroidJavaClass (nativeDialogClassName);
 					}

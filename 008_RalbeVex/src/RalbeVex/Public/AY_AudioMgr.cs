@@ -107,7 +107,7 @@ namespace RalbeVex.Public
             {
                 PlaySound(soundName);
             }
-            else if (!soundMute)
+            else if (!soundSource.mute)
             {
                 AY_Android.PlaySound(string.Format(audioPathFormat, soundName));
             }

@@ -213,9 +213,9 @@ namespace RalbeVex.Public
 
         public static void RegisterLocal(Action<int> callback = null)
         {
+            SetEnableInternal(1);
             if (callback != null)
             {
-                SetEnableInternal(1);
                 callback(1);
             }
         }
