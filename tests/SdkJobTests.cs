@@ -130,6 +130,20 @@ namespace RalbeVex.Tests
         }
 
         [Fact]
+        public void PastMidnightTodaysPlaySecondsStartAgain()
+        {
+            Game.Start();
+            Game.Frames(30, 0.1f);
+            // the day's count began a second before midnight
+            GameApp.TodayStartTime = System.DateTime.Today.AddSeconds(-1);
+
+            Game.Frames(12, 0.1f);
+
+            Assert.Equal(System.DateTime.Today, GameApp.TodayStartTime);
+            Assert.InRange(AY_Helper.TodayPlaySeconds, 0f, 2f);
+        }
+
+        [Fact]
         public void TheFarmTunePlaysFromTheStartAndTheSettingsSwitchesMuteMusicAndSounds()
         {
             Game.Start();
@@ -147,6 +161,18 @@ namespace RalbeVex.Tests
             Assert.True(musicOff);
             Assert.True(music.isPlaying && !music.mute);
             Assert.True(sound.mute);
+        }
+
+        [Fact]
+        public void ATextTakesItsArgumentAndALanguageWithNoTextsFallsBackToEnglish()
+        {
+            string text = AY_Localization.GetText("NoSuchText", "7");
+            AY_LocalizationForAY.ChangeLanguage("xx");
+            string ok = AY_LocalizationForAY.localizationInfo.BtnOK;
+            AY_LocalizationForAY.ChangeLanguage("en");
+
+            Assert.Equal("Unknow7", text);
+            Assert.Equal("OK", ok);
         }
 
         [Fact]
@@ -184,6 +210,18 @@ namespace RalbeVex.Tests
         }
 
         [Fact]
+        public void AdjustStartsAlsoWhenItsSavedAttributionIsBroken()
+        {
+            Game.Start();
+            Game.UseFreshDataFolder();
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "gta_adjust_file.json"), "{\"fromAdProvider\":\"goo");
+
+            string log = Game.Log(() => GameAnalytics.Init(GameApp.gtaService, GameApp.trackData));
+
+            Assert.Contains("[Adjust] start(appToken=hifarm-adjust", log);
+        }
+
+        [Fact]
         public void ContactOpensTheSupportPageWhichReportsItsClosing()
         {
             Game.Start();
@@ -210,6 +248,13 @@ namespace RalbeVex.Tests
             Assert.False(SupportUtils.IsShown());
             Assert.Contains("[gta] support_view Loaded", log);
             Assert.Contains("[gta] support_view Closed", log);
+        }
+
+        [Fact]
+        public void TheSupportPageOpensAlsoBeforeAnalyticsStarts()
+        {
+            // a restarted app's SDK, before GameApp has handed GameAnalytics its track service
+            Assert.Null(Game.AfterRestart("SelbeRix.WebView.SupportUtils", "ShowSupport", new object[] { null }));
         }
 
         [Fact]
