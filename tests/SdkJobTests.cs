@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using RalbeVex.Private;
 using RalbeVex.Public;
@@ -91,8 +93,47 @@ namespace RalbeVex.Tests
             Assert.Equal(new[] { false, false }, ShopVisits(5, 2));
         }
 
+        [Fact]
+        public void PastThirtyOrdersEverySecondOrderIsAnInterstitialsTurn()
+        {
+            NewGame();
+            ADInsert rule = NewAdRule(30);
+
+            // orders 31 and 33 are its turns (group 4: every second order from the 30th); 33 comes within a minute of 31
+            bool[] ads = new[] { 30, 31, 32, 33 }.Select(orders =>
+            {
+                Data.orders.completedOrders = orders;
+                return rule.ShowInterstitialAdByOreder();
+            }).ToArray();
+
+            Assert.Equal(new[] { false, true, false, false }, ads);
+        }
+
+        [Fact]
+        public void TheBuyBuildingDialogOpenedWithoutTheMapOpensAndCloses()
+        {
+            NewGame();
+            string log = Game.Log(() =>
+            {
+                AY_ViewManager.main.CloseAllDialog();
+                AY_ViewManager.main.PopupDialogByDef("BuyBuildingDialog");
+                Game.Frames(20, 0.05f);
+                Tap(AY_ViewManager.main.GetDialog("BuyBuildingDialog"), "Btn_Close");
+                Game.Frames(20, 0.05f);
+            });
+
+            Assert.DoesNotContain("Exception", log);
+            Assert.Null(AY_ViewManager.main.GetDialog("BuyBuildingDialog"));
+        }
+
         /// <summary>Shop visits (BuyBuildingDialog asks ADInsert each time) on an install that has shown no interstitial yet.</summary>
         private static bool[] ShopVisits(int completedOrders, int visits)
+        {
+            ADInsert rule = NewAdRule(completedOrders);
+            return Enumerable.Range(0, visits).Select(_ => rule.ShowInterstitialAdByShop()).ToArray();
+        }
+
+        private static ADInsert NewAdRule(int completedOrders)
         {
             foreach (string key in new[] { "key", "number", "dateTime" })
             {
@@ -101,7 +142,7 @@ namespace RalbeVex.Tests
             ADInsert rule = new ADInsert();
             rule.InitAdsShowConditions();
             Data.orders.completedOrders = completedOrders;
-            return Enumerable.Range(0, visits).Select(_ => rule.ShowInterstitialAdByShop()).ToArray();
+            return rule;
         }
 
         [Fact]
@@ -117,6 +158,62 @@ namespace RalbeVex.Tests
             Assert.InRange(WaitForVideo($"0-{today}-1-{now - 100}-{now - 10}"), 19, 20);
             Assert.InRange(WaitForVideo($"0-{today}-3-{now - 100}-{now - 10}"), 499, 500);
             Assert.Equal(0, WaitForVideo($"0-{yesterday}-3-{now - 100}-{now - 10}"));
+        }
+
+        [Fact]
+        public void AVideoSavedUnderAShortDateWithDashesIsReadBack()
+        {
+            Game.Start();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("sv-SE");
+            try
+            {
+                int now = (int)ADHelper.getTime();
+                string today = GameManager.GetCurUTCTime().ToString("d");
+
+                Assert.Contains("-", today);
+                Assert.InRange(WaitForVideo($"0-{today}-1-{now - 100}-{now - 10}"), 19, 20);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void TheDoubleHarvestAndSeedsVideoButtonsWaitUntilTheNextVideoMayPlay()
+        {
+            NewGame();
+            ADVideo video = ADHelper.ADGroupUtil.ADVideo;
+            int now = (int)ADHelper.getTime();
+            // A group of three videos began 598 seconds ago and its last came a second later: the next group starts in
+            // two seconds, at its end.
+            AY_Data.SetString("video", "videoinfo", $"0-{GameManager.GetCurUTCTime().ToString("d")}-3-{now - 598}-{now - 597}");
+            ADHelper.ADGroupUtil.ADVideo = new ADVideo();
+            ADHelper.ADGroupUtil.ADVideo.InitVideoShowConditions();
+            ADHelper.ADGroupUtil.ADVideo.InitVideoData();
+            try
+            {
+                AY_ViewManager.main.CloseAllDialog();
+                AY_ViewManager.main.PopupDialogByDef("UpdateAllHarvestDialog");
+                AY_ViewManager.main.PopupDialogByDef("UpdateAllSeedsDialog");
+                Game.Frames(20, 0.05f);
+                UpdateAllHarvestDialog harvest = (UpdateAllHarvestDialog)AY_ViewManager.main.GetDialog("UpdateAllHarvestDialog");
+                UpdateAllSeedsDialog seeds = (UpdateAllSeedsDialog)AY_ViewManager.main.GetDialog("UpdateAllSeedsDialog");
+                bool waiting = !harvest.watchBtn.enabled && !seeds.watchBtn.enabled;
+                Thread.Sleep(4000);
+                Game.Frames(2, 0.05f);
+
+                Assert.True(waiting);
+                Assert.True(harvest.watchBtn.enabled);
+                Assert.True(seeds.watchBtn.enabled);
+            }
+            finally
+            {
+                AY_ViewManager.main.CloseAllDialog();
+                Game.Frames(20, 0.05f);
+                ADHelper.ADGroupUtil.ADVideo = video;
+            }
         }
 
         /// <summary>Seconds until a reward video may play, for the videos watched so far as the game saved them.</summary>

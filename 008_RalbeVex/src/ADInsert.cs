@@ -74,7 +74,7 @@ public class ADInsert
 				}
 			}
 			if(CommonUtils.checkIsSameDay(lastDate,ADHelper.ADGroupUtil.ADVideo.getCurDate()) && !string.IsNullOrEmpty(lastDate)){
-				if((curCompletedOrder-ordersCountLimit[k].startOrder+1)%ordersCountLimit[k].shopClickCounts==0){
+				if((curCompletedOrder-ordersCountLimit[k].startOrder+1)%ordersCountLimit[k].perOrder==0){
 					if(ADHelper.getTime()-last<ordersCountLimit[k].timeInterval){
 						isCanPlay=false;
 					}
@@ -87,7 +87,7 @@ public class ADInsert
 				}
 
 			}else{//新的一天刚开始直接达到点击次数就展示
-				if((curCompletedOrder-ordersCountLimit[k].startOrder+1)%ordersCountLimit[k].shopClickCounts!=0){
+				if((curCompletedOrder-ordersCountLimit[k].startOrder+1)%ordersCountLimit[k].perOrder!=0){
 					isCanPlay = false;
 				}
 			}

@@ -198,12 +198,13 @@ public class ADVideo
             if (!string.IsNullOrEmpty(res))
             {
                 string[] str = res.Split('-');
+                int last = str.Length - 1;
                 data = new ADVedioData();
                 data.group = Convert.ToInt32(str[0]);
-                data.date = str[1];
-                data.number = Convert.ToInt32(str[2]);
-                data.groupStartTime = Convert.ToInt32(str[3]);
-                data.lastADTime = Convert.ToInt32(str[4]);
+                data.date = string.Join("-", str, 1, last - 3);
+                data.number = Convert.ToInt32(str[last - 2]);
+                data.groupStartTime = Convert.ToInt32(str[last - 1]);
+                data.lastADTime = Convert.ToInt32(str[last]);
             }
         }
         catch (Exception e)

@@ -51,6 +51,12 @@ public class BuyBuildingDialog : AY_DialogView
         SetBuyBuildingList();
     }
 
+    public override void OnUnload()
+    {
+        base.OnUnload();
+        GoodsManager.onBuyResult.RemoveListener(OnBuyResult);
+    }
+
     private void OnBuyResult(int feedback, int buyId, string goodsId)
     {
         
@@ -78,7 +84,7 @@ public class BuyBuildingDialog : AY_DialogView
     public override void OnEnterEnd()
     {
         base.OnEnterEnd();
-        if(ADHelper.ADGroupUtil.ShowInterstitialAdByShop(controller.BuildingClickTimes))
+        if(ADHelper.ADGroupUtil.ShowInterstitialAdByShop(controller != null ? controller.BuildingClickTimes : 0))
         {
             closeDetail = 1;
         }

@@ -45,6 +45,12 @@ public class StorageDialog : AY_DialogView
         }
     }
 
+    public override void OnUnload()
+    {
+        base.OnUnload();
+        GoodsManager.onBuyResult.RemoveListener(OnBuyResult);
+    }
+
     private void OnBuyResult(int feedback, int buyId, string goodsId)
     {
         viewManager.SetEnable();

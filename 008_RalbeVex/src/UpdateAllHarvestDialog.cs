@@ -57,6 +57,12 @@ public class UpdateAllHarvestDialog : AY_DialogView
         gemCost.text = string.Format(btn2Format, useGem.ToString());
     }
 
+    public override void OnUnload()
+    {
+        base.OnUnload();
+        GoodsManager.onBuyResult.RemoveListener(OnBuyResult);
+    }
+
     private void OnBuyResult(int feedback, int buyId, string goodsId)
     {
         viewManager.SetEnable();
@@ -185,9 +191,9 @@ public class UpdateAllHarvestDialog : AY_DialogView
             if (nextVideoTime <= 0.01f)
             {
                 timeLeftProgress.gameObject.SetActive(false);
+                updateTime = false;
                 //设置按钮可以按
                 SetVideoBtnState();
-                updateTime = false;
             }
         }
     }

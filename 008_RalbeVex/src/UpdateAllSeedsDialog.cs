@@ -56,6 +56,12 @@ public class UpdateAllSeedsDialog : AY_DialogView
         SetVideoBtnState();
     }
 
+    public override void OnUnload()
+    {
+        base.OnUnload();
+        GoodsManager.onBuyResult.RemoveListener(OnBuyResult);
+    }
+
     private void OnBuyResult(int feedback, int buyId, string goodsId)
     {
         viewManager.SetEnable();
@@ -146,9 +152,9 @@ public class UpdateAllSeedsDialog : AY_DialogView
             if (nextVideoTime <= 0.01f)
             {
                 timeLeftProgress.gameObject.SetActive(false);
+                updateTime = false;
                 //设置按钮可以按
                 SetVideoBtnState();
-                updateTime = false;
             }
         }
     }
