@@ -123,6 +123,7 @@ namespace RalbeVex.Tests
             AnimalGridData chicken = Place(new AnimalGridData(3001, 0, new IntVector2(-2, 0), GameManager.GetCurTime()));
             Pass(20);
             RecipeInfo feed = Gm.infoMgr.GetRecipeInfo(chicken.gridInfo.recipeId[chicken.level - 1]);
+            Assert.Equal(new[] { feed }, chicken.GetCurUnlockRecipes());
             ProductUtils.AddProduct(feed.inputId, feed.inputNum);
 
             // as SimpleGridDataInfoDialog.OnBtnFeedClick feeds it

@@ -216,7 +216,7 @@ public class AnimalGridData : BaseGridData
         int index = playerLvl - 1;
         for (int i = index; i < gridInfo.recipeId.Length; i+=gridInfo.maxLevel)
         {
-            RecipeInfo info =  infoMgr.GetRecipeInfo(i);
+            RecipeInfo info =  infoMgr.GetRecipeInfo(gridInfo.recipeId[i]);
             if (info != null)
             {
                 recipeIds.Add(info);

@@ -596,7 +596,6 @@ public class RecipeInfoItem : MonoBehaviour
         if (ProductUtils.GetProductCount(inputProduct) >= inputNum||GameDebug._uncheckProduct)
         {
             AudioHelper.PlaySound("button", string.Empty);
-            ProductUtils.RemoveProduct(inputProduct, inputNum, false);
             BuildingGridData data = gridItem.gridData as BuildingGridData;
             if (data == null)
             {
@@ -608,6 +607,7 @@ public class RecipeInfoItem : MonoBehaviour
             {
                 return;
             }
+            ProductUtils.RemoveProduct(inputProduct, inputNum, false);
             buildingGridItem.curRecipeItem = this;
             data.SetCurRecipeId(curRecipeInfo.recipeId);
             switch (gridItem.gridData.status)

@@ -75,12 +75,10 @@ public class MultipleGridDataInfoDialog : BaseGridDataInfoDialog
         simpleItem = tmpItem2;
         SetContainerState();
 
-
-        videoState = ADHelper.GetVideoState("RV_InitPlant");
+        setADTag();
+        videoState = ADHelper.GetVideoState(adTag);
         SetSpeedUpButtonState(videoState);
         SetSpeedUpStage();
-
-        setADTag();
     }
 
     //计算广告标记

@@ -71,10 +71,10 @@ public class SimpleGridDataInfoDialog : BaseGridDataInfoDialog
         this.simpleItem = simpleItem;
 
         SetContainerState();
-        videoState = ADHelper.GetVideoState("RV_InitPlant");
+        setADTag();
+        videoState = ADHelper.GetVideoState(adTag);
         SetSpeedUpButtonState(videoState);
         SetFeedButtonState();
-        setADTag();
     }
 
     private void setADTag()
