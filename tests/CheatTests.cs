@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using RalbeVex.Public;
 using SYVORIX.UIFrame;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -115,6 +116,27 @@ namespace RalbeVex.Tests
 
             Assert.Contains("m_Container/Hidden/Hidden/m_DisplayText \"Hidden\"", rows);
             Assert.Contains("m_Container/background/background/m_Dropdown", rows);
+        }
+
+        [Fact]
+        public void TheSoundTestsChoiceOfAVariantPlaysAfterARestartAndItsRowsSkipBannedVariants()
+        {
+            // Three button sounds, the first banned: the second one shown, the third sound, was chosen.
+            AY_Data.SetString(AudioHelper.AUDIO_RECORD, "button", "3|1");
+            AY_Data.SetInt(AudioHelper.AUDIO_RECORD, "buttonSel", 1);
+            AudioHelper.inited = false;
+            AudioHelper.Init();
+            int chosen = AudioHelper.GetAudioInfo("button").selectIdx;
+            AY_Data.SetString(AudioHelper.AUDIO_RECORD, "button", null);
+            AY_Data.SetInt(AudioHelper.AUDIO_RECORD, "buttonSel", 0);
+            AudioHelper.inited = false;
+            AudioHelper.Init();
+            AudioItem row = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Dialogs/Items/AudioItem")).GetComponent<AudioItem>();
+            row.Init(new AudioHelper.AudioInfo { name = "putdown", type = AudioHelper.AudioType.Multi, count = 3,
+                countList = { "1", "2", "3" }, banList = { "1" } }, (item, detail) => { });
+
+            Assert.Equal(2, chosen);
+            Assert.Equal(1, row.GetDetailInfo(0).idxInCountList);
         }
 
         [Fact]

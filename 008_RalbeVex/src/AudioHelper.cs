@@ -179,6 +179,7 @@ public class AudioHelper {
 						}
 					}
 				}
+				audioInfo.selectIdx = GetRealIdx(audioInfo, select);
 			}
 		} else if (audioInfo.type == AudioType.Multi) {
 			int select = GetAudioSelect(audioInfo.name);

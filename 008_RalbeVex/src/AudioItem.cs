@@ -88,6 +88,7 @@ public class AudioItem : MonoBehaviour {
 				displayNameList.Add(detailInfo.displayName);
 			} else {
 				detailInfo.display = false;
+				detailInfo.idx = -1;
 				detailInfo.idxInCountList = i;
 			}
 			displayDetailList.Add(detailInfo);

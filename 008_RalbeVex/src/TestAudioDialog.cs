@@ -67,7 +67,7 @@ public class TestAudioDialog : AY_DialogView {
 			AudioHelper.PlayResMusicFadein(item.audioInfo.name, string.Empty, true, 0.7f);
 		}
 
-		if (info.type == AudioHelper.AudioType.Multi) {
+		if (info.type == AudioHelper.AudioType.Multi && detailInfo != null) {
 			if (info.name == "OnClickCB") {
 				//按钮格子点击音效
 				SetAudioClickCount(int.Parse(info.countList[detailInfo.idxInCountList]));
