@@ -814,7 +814,7 @@ public class MapViewController : MonoSingleton<MapViewController>
         trigger.registerDrag(Drag);
     }
 
-    ~MapViewController()
+    void OnDestroy()
     {
         trigger.unregister(DragType.Start, beginDrag);
         trigger.unregister(DragType.End, endDrag);

@@ -81,7 +81,8 @@ public class OrderItem : MonoBehaviour, IPointerClickHandler
             isCmpl = cmpl;
             btn_Claim.gameObject.SetActive(cmpl);
             cmplParticle.SetActive(cmpl);
-            tipNormal.SetActive(true);
+            tipNormal.SetActive(!cmpl);
+            tipCmpl.SetActive(cmpl);
         }
     }
 

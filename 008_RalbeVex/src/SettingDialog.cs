@@ -70,7 +70,7 @@ public class SettingDialog : AY_DialogView
         {
             AudioHelper.PlayResMusicFadein("background", string.Empty, true, 0.7f);
         }
-        TrackService.LogToggleEvent("SoundToggle", BGMToggle.isOn);
+        TrackService.LogToggleEvent("BGMToggle", BGMToggle.isOn);
     }
 
     void OnBtnRateClick()

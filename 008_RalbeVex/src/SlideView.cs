@@ -214,7 +214,7 @@ public class SlideView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
             return;
 
         moving = true;
-        targetNormailedPos = (float)idx / (items.Count - 1);
+        targetNormailedPos = items.Count > 1 ? (float)idx / (items.Count - 1) : 0;
     }
 
     public int GetCurrIndex()
