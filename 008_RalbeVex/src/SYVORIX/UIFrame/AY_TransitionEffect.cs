@@ -140,15 +140,20 @@ namespace SYVORIX.UIFrame
             return easeType;
         }
 
-        private static void FadeGameObject(GameObject go, string type, Ease ease)
+        private static void FadeGameObject(GameObject go, string type, Ease ease, AnimationCurve easeCurve)
         {
+            Tweener tweenFade = null;
             if (type.Contains("FadeIn"))
             {
-                go.GetCanvasGroup().DOFade(0f, 0.3f).From().SetEase(ease);
+                tweenFade = go.GetCanvasGroup().DOFade(0f, 0.3f).From().SetEase(ease);
             }
             else if (type.Contains("FadeOut"))
             {
-                go.GetCanvasGroup().DOFade(0f, 0.3f).SetEase(ease);
+                tweenFade = go.GetCanvasGroup().DOFade(0f, 0.3f).SetEase(ease);
+            }
+            if (tweenFade != null && ease == Ease.INTERNAL_Custom)
+            {
+                tweenFade.SetEase(easeCurve);
             }
         }
 
@@ -182,7 +187,12 @@ namespace SYVORIX.UIFrame
 
             if (type.StartsWith("Slide"))
             {
-                if (type.Contains("ToRight"))
+                if (viewA == null || viewB == null)
+                {
+                    cmplCount++;
+                    HandleComplete();
+                }
+                else if (type.Contains("ToRight"))
                 {
                     positionX = viewA.transform.localPosition.x + camRect.width;
                     positionY = viewB.transform.localPosition.x - camRect.width;
@@ -204,8 +214,8 @@ namespace SYVORIX.UIFrame
                 }
                 else if (type.Contains("None"))
                 {
-                    positionX = viewA.transform.localPosition.y;
-                    positionY = viewB.transform.localPosition.y;
+                    positionX = viewA.transform.localPosition.x;
+                    positionY = viewB.transform.localPosition.x;
                 }
 
                 if (viewA != null && viewB != null)
@@ -298,17 +308,17 @@ namespace SYVORIX.UIFrame
                     if (type.StartsWith("From"))
                         tweenPosition.From();
 
-                    FadeGameObject(go, type, easeType);
+                    FadeGameObject(go, type, easeType, easeCurve);
                 }
                 else if (type.StartsWith("ZoomOut"))
                 {
                     tweenPosition = go.transform.DOScale(new Vector2(0.1f, 0.1f), duration).SetEase(easeType);
-                    FadeGameObject(go, type, easeType);
+                    FadeGameObject(go, type, easeType, easeCurve);
                 }
                 else if (type.StartsWith("ZoomIn"))
                 {
                     tweenPosition = go.transform.DOScale(new Vector2(0.1f, 0.1f), duration).SetEase(easeType).From();
-                    FadeGameObject(go, type, easeType);
+                    FadeGameObject(go, type, easeType, easeCurve);
                 }
                 else if (type == "FadeOut")
                 {
@@ -319,6 +329,10 @@ namespace SYVORIX.UIFrame
                     tweenPosition = go.GetCanvasGroup().DOFade(0f, duration).SetEase(easeType).From();
                 }
 
+                if (easeType == Ease.INTERNAL_Custom)
+                {
+                    tweenPosition.SetEase(easeCurve);
+                }
                 tweenPosition.OnComplete(HandleComplete);
             }
         }
