@@ -62,5 +62,53 @@ namespace RalbeVex.Tests
             Object.Destroy(a);
             Object.Destroy(b);
         }
+
+        [Fact]
+        public void AViewAnimRunsEveryKeyPointDueWithItsVariablesStopsClipsAndLetsParticlesLive()
+        {
+            Game.Start();
+            GameObject root = new GameObject("Anim", typeof(RectTransform));
+            GameObject target = new GameObject("A", typeof(RectTransform));
+            GameObject clipObject = new GameObject("Clip", typeof(RectTransform));
+            GameObject particleObject = new GameObject("P", typeof(RectTransform), typeof(ParticleSystem));
+            target.transform.SetParent(root.transform);
+            clipObject.transform.SetParent(root.transform);
+            particleObject.transform.SetParent(root.transform);
+            ParticleSystem particle = particleObject.GetComponent<ParticleSystem>();
+            particle.duration = 1f;
+            particle.startLifetime = 2f;
+            AY_ViewAnim clip = AddViewAnim(clipObject, "<Anim><Timeline name=\"run\"><KeyPoint time=\"0\"><Element type=\"Delay\" time=\"10\"/></KeyPoint></Timeline></Anim>");
+            clip.Play("run");
+            AY_ViewAnim anim = AddViewAnim(root, @"<Anim>
+  <Vars><Var name=""w"" type=""Float"" value=""40""/></Vars>
+  <Timeline name=""show"">
+    <KeyPoint time=""0""><Element type=""Position"" target=""A"" x=""{(@w)*2}""/></KeyPoint>
+    <KeyPoint time=""0""><Element type=""AnimClip"" target=""Clip"" action=""stop""/></KeyPoint>
+    <KeyPoint time=""0""><Element type=""Particle"" target=""P"" action=""play""/></KeyPoint>
+  </Timeline>
+</Anim>");
+
+            // the three key points are due at once, in the frame the timeline ends
+            anim.Play("show");
+            Assert.Equal(80f, target.transform.localPosition.x);
+            Assert.False(clip.runningInfo.isPlaying);
+            Assert.True(particle.isPlaying);
+
+            // a particle lives its emission time, then its particles' lifetime
+            Game.Frames(25, 0.1f);
+            Assert.True(particle.isPlaying);
+            Game.Frames(10, 0.1f);
+            Assert.False(particle.isPlaying);
+            Object.Destroy(root);
+        }
+
+        private static AY_ViewAnim AddViewAnim(GameObject go, string xml)
+        {
+            AY_ViewAnim anim = go.AddComponent<AY_ViewAnim>();
+            typeof(AY_ViewAnim).GetField("m_EffectAsset", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(anim, new TextAsset(xml));
+            anim.ParseData();
+            anim.InitVars();
+            return anim;
+        }
     }
 }

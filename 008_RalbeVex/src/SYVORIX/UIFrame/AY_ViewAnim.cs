@@ -332,6 +332,10 @@ namespace SYVORIX.UIFrame
                         varEntity.value = trans.localPosition.y.ToString();
                     }
                 }
+                else
+                {
+                    varEntity.value = valueExp;
+                }
             }
      
             //替换关键点中的参数
@@ -398,7 +402,7 @@ namespace SYVORIX.UIFrame
 
         private string ReplaceVars(string str)
         {
-            Regex r = new Regex(@"(?<=(@))[.\s\S]*?(?=(\+|\-|\*|\/|$))", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+            Regex r = new Regex(@"(?<=(@))\w*", RegexOptions.IgnoreCase | RegexOptions.Multiline);
             string result = str;
             while(result.Contains("@")){
                 string varName = r.Match(result).Value;
@@ -690,7 +694,14 @@ namespace SYVORIX.UIFrame
                 {
                     var animNameParam = GetAnimParam(elem, "animName");
                     var animName = animNameParam != null ? animNameParam.value : null;
-                    clip.Play(animName);
+                    if (action == "stop")
+                    {
+                        clip.Stop();
+                    }
+                    else
+                    {
+                        clip.Play(animName);
+                    }
                 }
             }
             //声音
@@ -714,7 +725,7 @@ namespace SYVORIX.UIFrame
 
         private IEnumerator StopParticleOnComplete(ParticleSystem particle)
         {
-            yield return new WaitForSeconds(particle.duration * particle.startLifetime);
+            yield return new WaitForSeconds(particle.duration + particle.startLifetime);
             particle.Stop();
             particle.gameObject.SetActive(false);
         }
@@ -726,7 +737,7 @@ namespace SYVORIX.UIFrame
                 TimelineEntity tlEntity = _runningInfo.timeline;
                 _runningInfo.runningTime += Time.deltaTime;
                
-                if (_runningInfo.keyIndex <= tlEntity.keyPoints.Length - 1)
+                while (_runningInfo.keyIndex <= tlEntity.keyPoints.Length - 1)
                 {
                     var keyPoint = tlEntity.keyPoints[_runningInfo.keyIndex];
                     if (!_runningInfo.playedKeyPoints[_runningInfo.keyIndex]
@@ -758,6 +769,10 @@ namespace SYVORIX.UIFrame
                         _runningInfo.playedKeyPoints[_runningInfo.keyIndex] = true;
                         //next add 1
                         _runningInfo.keyIndex++;
+                    }
+                    else
+                    {
+                        break;
                     }
                 }
 
@@ -848,6 +863,14 @@ namespace SYVORIX.UIFrame
             Update();
 
             _onBegin.Invoke(tlEntity.name);
+        }
+
+        public void Stop()
+        {
+            if (_runningInfo != null)
+            {
+                _runningInfo.isPlaying = false;
+            }
         }
     }
 }
