@@ -470,7 +470,7 @@ namespace SYVORIX.UIFrame
 
             view.gameObject.transform.SetParent( layer.transform );
             view.alpha = initAlpha;
-            if ( view.gameObject.name.Substring( view.gameObject.name.Length - 7 ) == "(Clone)" )
+            if ( view.gameObject.name.EndsWith( "(Clone)" ) )
             {
                 view.gameObject.name = view.gameObject.name.Substring( 0, view.gameObject.name.Length - 7 );
             }
@@ -786,6 +786,10 @@ namespace SYVORIX.UIFrame
                 _currentScreenView.OnLoad( args );
                 _currentScreenView.OnEnterBegin();
                 _currentScreenView.OnEnterEnd();
+                Hashtable table = new Hashtable();
+                table["enter"] = toScreen;
+                table["exit"] = fromScreen;
+                Dispatch( "enterEnd", table );
                 TrySetEnable();
                 TrackService.LogScreenEnter( _currentScreenView.viewName );
             }
@@ -1375,7 +1379,7 @@ namespace SYVORIX.UIFrame
             {
                 hudView.OnEnterBegin();
                 hudView.alpha = 1;
-                AY_TransitionEffect.Transit( _currentScreenView.gameObject, hudView.gameObject, 2, effectArgs, OnHudOpenComplete );
+                AY_TransitionEffect.Transit( _currentScreenView.gameObject, hudView.gameObject, 2, effectArgs, OnHudOpenComplete, hudView );
             }
             else
             {
@@ -1388,7 +1392,7 @@ namespace SYVORIX.UIFrame
 
         void OnHudOpenComplete( object args )
         {
-            hudViewList[hudViewList.Count - 1].OnEnterEnd();
+            ( args as AY_HudView ).OnEnterEnd();
         }
 
         public string GetCurrentHudName()
@@ -1460,11 +1464,11 @@ namespace SYVORIX.UIFrame
             if ( IsVaildEffectArgs( effectArgs ) )
             {
                 view.OnExitBegin();
-                AY_TransitionEffect.Transit( view.gameObject, _currentScreenView.gameObject, 1, effectArgs, OnHudCloseComplete );
+                AY_TransitionEffect.Transit( view.gameObject, _currentScreenView.gameObject, 1, effectArgs, OnHudCloseComplete, view );
             }
             else
             {
-                OnHudCloseComplete( null );
+                OnHudCloseComplete( view );
             }
         }
 
@@ -1476,7 +1480,7 @@ namespace SYVORIX.UIFrame
 
         void OnHudCloseComplete( object args )
         {
-            AY_HudView view = hudViewList[hudClosingIndex];
+            AY_HudView view = args as AY_HudView;
             view.OnExitEnd();
             CloseView( view );
 
