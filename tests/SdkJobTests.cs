@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using BindingFlags = System.Reflection.BindingFlags;
 using Newtonsoft.Json.Linq;
 using RalbeVex.Private;
 using RalbeVex.Public;
@@ -147,6 +148,38 @@ namespace RalbeVex.Tests
             Assert.True(musicOff);
             Assert.True(music.isPlaying && !music.mute);
             Assert.True(sound.mute);
+        }
+
+        [Fact]
+        public void AToggleGroupKeepsItsChoiceOnAReTapClearsToNoneAndHearsAKeyboardSubmit()
+        {
+            Game.Start();
+            AY_Toggle[] toggles = new[] { "A", "B" }.Select(name =>
+            {
+                AY_Toggle toggle = new GameObject(name, typeof(RectTransform)).AddComponent<AY_Toggle>();
+                typeof(AY_Toggle).GetField("m_normalState", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(toggle, new AY_Toggle.StateEntity());
+                return toggle;
+            }).ToArray();
+            AY_ToggleGroup group = new GameObject("Group").AddComponent<AY_ToggleGroup>();
+            typeof(AY_ToggleGroup).GetField("m_Toggles", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(group, toggles);
+            Game.Frames(1, 0.05f);
+
+            Pointer.Tap(toggles[0].gameObject);
+            Pointer.Tap(toggles[0].gameObject);
+            bool kept = toggles[0].isOn && group.SelectedIndex == 0;
+            group.SelectedIndex = -1;
+            bool cleared = !toggles[0].isOn && group.SelectedIndex == -1;
+            ExecuteEvents.Execute(toggles[1].gameObject, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
+            Object.Destroy(group.gameObject);
+            foreach (AY_Toggle toggle in toggles)
+            {
+                Object.Destroy(toggle.gameObject);
+            }
+
+            Assert.True(kept);
+            Assert.True(cleared);
+            Assert.True(toggles[1].isOn);
+            Assert.Equal(1, group.SelectedIndex);
         }
 
         [Fact]

@@ -96,6 +96,7 @@ public class AY_Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     public virtual void OnSubmit(BaseEventData eventData)
     {
         this.InternalToggle();
+        this.onClick.Invoke(this.gameObject.name);
     }
 
     public string label

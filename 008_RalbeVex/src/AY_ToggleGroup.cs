@@ -57,7 +57,8 @@ public class AY_ToggleGroup : MonoBehaviour
             }
         }
 
-        m_Toggles[newIdx].isOn = true;
+        if (newIdx >= 0)
+            m_Toggles[newIdx].isOn = true;
         this.m_SelectedIndex = newIdx;
 
         onValueChanged.Invoke(newIdx);
@@ -95,6 +96,10 @@ public class AY_ToggleGroup : MonoBehaviour
         if (idx != this.m_SelectedIndex)
         {
             this.ChangedSelected(idx);
+        }
+        else
+        {
+            m_Toggles[idx].isOn = true;
         }
     }
 
