@@ -350,7 +350,7 @@ public class AY_UIDialogHelper
         {
             GameDebug.Log("Test", "Popup Over, No Possiable Now");
         }
-        dlgList.RemoveAt(0);
+        dlgList.Remove(popDlgDetail);
     }
 
 

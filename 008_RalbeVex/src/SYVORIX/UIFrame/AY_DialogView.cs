@@ -51,6 +51,10 @@ namespace SYVORIX.UIFrame
                 {
                     viewManager.CloseDialog(this, GetEffectParam(null, null, DIALOG_CLOSE));
                 }
+                else
+                {
+                    _closing = _closeCancelled = false;
+                }
             }
         }
 

@@ -248,7 +248,7 @@ namespace SYVORIX.UIFrame
                     GameObject go = new GameObject("SubViewContainer");
                     _subViewContainer = go.AddComponent<RectTransform>();
                     _subViewContainer.SetParent(transform);
-                    _subViewContainer.localScale = Vector2.one;
+                    _subViewContainer.localScale = Vector3.one;
                     AY_ViewUtil.TransformFullParent(_subViewContainer);
                 }
             }
@@ -391,6 +391,7 @@ namespace SYVORIX.UIFrame
             view.alpha = 0;
             view.interactable = false;
             subViewList.Add(view);
+            view.OnLoad(args);
 
             Action<object> OnEffectComplete = delegate(object data)
             {
@@ -435,10 +436,10 @@ namespace SYVORIX.UIFrame
             }
             else
             {
+                view.alpha = 1f;
                 OnEffectComplete.Invoke(null);
             }
 
-            view.OnLoad(args);
             return view;
         }
 
