@@ -5,6 +5,7 @@ using SYVORIX.UIFrame;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace RalbeVex.Tests
@@ -92,6 +93,96 @@ namespace RalbeVex.Tests
             Assert.Equal("SettingDialog", first);
             Assert.Equal("StorageDialog", next);
             Assert.Equal(0, AY_UIDialogHelper.GetDialogCount());
+        }
+
+        /// <summary>A grid view as a view builds it (the serializer leaves padding an empty RectOffset); its item template, measured by its caption.</summary>
+        private static AY_GridView NewGrid(bool measured = false)
+        {
+            GameObject go = new GameObject("Grid", typeof(RectTransform));
+            ((RectTransform)go.transform).sizeDelta = new Vector2(400, 150);
+            AY_GridView grid = go.AddComponent<AY_GridView>();
+            typeof(AY_GridView).GetField("m_padding", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(grid, new RectOffset());
+            GameObject item = new GameObject("SizedItem", typeof(RectTransform));
+            item.transform.SetParent(go.transform);
+            item.AddComponent<SizedItem>();
+            typeof(AY_GridView).GetField("m_itemPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(grid, item);
+            typeof(AY_GridView).GetField("m_UseMeasuredItemSize", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(grid, measured);
+            grid.Init();
+            return grid;
+        }
+
+        private class SizedItem : AY_GridView.AY_GridItemViewBase
+        {
+            public override Vector2 MeasureSize(AY_GridView.GridItem item)
+            {
+                return new Vector2(400, float.Parse(item.caption));
+            }
+        }
+
+        [Fact]
+        public void AGridViewKeepsItsSelectionAndItemSizesWithTheirItemsAsItemsGoOrAllAreCleared()
+        {
+            Game.Start();
+            AY_GridView grid = NewGrid(true);
+            foreach (string height in new[] { "100", "200", "100", "50", "50" })
+            {
+                grid.AddItem(height);
+            }
+            grid.allowMultipleSelection = true;
+            grid.SelectItem(1);
+            grid.SelectItem(3);
+            Game.Frames(2, 0.05f);
+
+            // the third item: not selected, before the last selected one, as tall as the first
+            grid.RemoveItem(2);
+            int[] selected = grid.selectedIndices;
+            float second = grid.GetItemNormalPosition(1).y;
+            Game.Frames(2, 0.05f);
+            grid.DataCollection.Clear();
+            AY_GridView.GridItem none = grid.selectedItem;
+            int[] selectedAfterClear = grid.selectedIndices;
+            grid.AddItem("100");
+            Game.Frames(2, 0.05f);
+            Object.Destroy(grid.gameObject);
+
+            Assert.Equal(new[] { 1, 2 }, selected);
+            // items 100, 200, 50, 50 with 10 between: the second starts at 110 of 430 - 150 to scroll
+            Assert.Equal(1 - 110f / 280, second, 3);
+            Assert.Null(none);
+            Assert.Empty(selectedAfterClear);
+            Assert.Equal(100f, grid.ContentSize.y);
+        }
+
+        [Fact]
+        public void AGridFilledColumnByColumnReportsItsFewItemsInViewAndScrollsBackToTheTop()
+        {
+            Game.Start();
+            AY_GridView columns = NewGrid();
+            columns.layoutVertical = 2;
+            columns.layoutHorizontal = 0;
+            int[] fullInView = null;
+            columns.onFullInViewChanged.AddListener(indices => fullInView = indices);
+            columns.AddItem("a");
+            columns.AddItem("b");
+            columns.AddItem("c");
+            Game.Frames(5, 0.05f);
+
+            AY_GridView list = NewGrid();
+            for (int i = 0; i < 20; i++)
+            {
+                list.AddItem("item " + i);
+            }
+            Game.Frames(5, 0.05f);
+            ScrollRect scroll = list.GetComponent<ScrollRect>();
+            scroll.verticalNormalizedPosition = 0.5f;
+            Game.Frames(2, 0.05f);
+            list.ScrollToZero();
+            Game.Frames(10, 0.05f);
+            Object.Destroy(columns.gameObject);
+            Object.Destroy(list.gameObject);
+
+            Assert.Equal(new[] { 0, 1, 2 }, fullInView);
+            Assert.Equal(1f, scroll.verticalNormalizedPosition, 3);
         }
     }
 }

@@ -670,7 +670,7 @@ namespace SYVORIX
                     List<int> selectedIndices = new List<int>(_selectedIndices);
                     if (value.index <= selectedIndices[selectedIndices.Count - 1])
                     {
-                        int k = 0;
+                        int k = selectedIndices.FindIndex(s => s > value.index);
                         if (selectedIndices.IndexOf(value.index) != -1)
                         {
                             // remove item selection
@@ -704,7 +704,7 @@ namespace SYVORIX
                 if (m_UseMeasuredItemSize)
                 {
                     // Remove resized size info synchronously.
-                    itemsMeasuredSize.Remove(itemsMeasuredSize[value.index]);
+                    itemsMeasuredSize.RemoveAt(value.index);
                 }
             }
             else if (kind == ListChangedKind.Add || kind == ListChangedKind.Insert)
@@ -739,6 +739,15 @@ namespace SYVORIX
                     // Add resized size info synchronously,using `typicalItem` to measure the size.
                     itemsMeasuredSize.Insert(value.index, typicalItemView.MeasureSize(value.data as GridItem));
                 }
+            }
+            else if (kind == ListChangedKind.Clear)
+            {
+                if (_selectedIndices.Length > 0)
+                {
+                    _selectedIndices = new int[0];
+                    onSelectChanged.Invoke(selectedIndex);
+                }
+                itemsMeasuredSize.Clear();
             }
 
             CalcContentSize();
@@ -1157,12 +1166,16 @@ namespace SYVORIX
 
                     // Here we must kown that if has you scrolled over 1 column of items or not,
                     // if so,then the remnant inview-index lists will not be changed.
-                    int r = Mathf.FloorToInt((scrollPos.x - itemPanel.anchoredPosition.x) / itemSize.x);
+                    int r = Mathf.Max(0, Mathf.FloorToInt((scrollPos.x - itemPanel.anchoredPosition.x) / itemSize.x));
                     int _r = 2 - r;  // count of colums to remove.
 
                     // Remove the columns that not full inview.
-                    _fullInViewItemIndices.RemoveRange(_inViewItemIndices.Count - _r * _inViewRow, _r * _inViewRow);
-                    _fullInViewItemIndices.RemoveRange(0, r * _inViewRow);
+                    int fIndicesNums = (_inViewCol - _r) * _inViewRow; // The maximum number of inview-indices list can handle.
+                    if (_fullInViewItemIndices.Count > fIndicesNums)
+                    {
+                        _fullInViewItemIndices.RemoveRange(fIndicesNums, _fullInViewItemIndices.Count - fIndicesNums);
+                    }
+                    _fullInViewItemIndices.RemoveRange(0, Mathf.Min(r * _inViewRow, _fullInViewItemIndices.Count));
 
                     if (EqualsListInt(lastRefIndices, _fullInViewItemIndices) == false)
                     {
@@ -1311,7 +1324,7 @@ namespace SYVORIX
         {
             get
             {
-                return _dataCollection[selectedIndex];
+                return GetItem(selectedIndex);
             }
         }
 
@@ -1571,7 +1584,7 @@ namespace SYVORIX
             DOTween.To((float value) =>
             {
                 scrollRect.normalizedPosition = new Vector2(startPos.x, value);
-            }, startPos.y, 0, 0.2f);
+            }, startPos.y, 1, 0.2f);
         }
 
         #region add|remove|query item methods
