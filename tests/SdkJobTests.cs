@@ -264,6 +264,7 @@ namespace RalbeVex.Tests
         [Fact]
         public void ATextTakesItsArgumentAndALanguageWithNoTextsFallsBackToEnglish()
         {
+            Game.Start();
             string text = AY_Localization.GetText("NoSuchText", "7");
             AY_LocalizationForAY.ChangeLanguage("xx");
             string ok = AY_LocalizationForAY.localizationInfo.BtnOK;
