@@ -179,8 +179,8 @@ namespace SYVORIX.UIFrame
             };
 
             var camRect = GetCanvas(item.gameObjectB).GetComponent<RectTransform>().rect;
-            float positionX = 0;
-            float positionY = 0;
+            float positionA = 0;
+            float positionB = 0;
             float duration = GetDuration(item.effectArgs);
             Ease easeType = GetEase(item.effectArgs);
             AnimationCurve easeCurve = (AnimationCurve)item.effectArgs["easecurve"];
@@ -194,28 +194,28 @@ namespace SYVORIX.UIFrame
                 }
                 else if (type.Contains("ToRight"))
                 {
-                    positionX = viewA.transform.localPosition.x + camRect.width;
-                    positionY = viewB.transform.localPosition.x - camRect.width;
+                    positionA = viewA.transform.localPosition.x + camRect.width;
+                    positionB = viewB.transform.localPosition.x - camRect.width;
                 }
                 else if (type.Contains("ToLeft"))
                 {
-                    positionX = viewA.transform.localPosition.x - camRect.width;
-                    positionY = viewB.transform.localPosition.x + camRect.width;
+                    positionA = viewA.transform.localPosition.x - camRect.width;
+                    positionB = viewB.transform.localPosition.x + camRect.width;
                 }
                 else if (type.Contains("ToTop"))
                 {
-                    positionX = viewA.transform.localPosition.y + camRect.height;
-                    positionY = viewB.transform.localPosition.y - camRect.height;
+                    positionA = viewA.transform.localPosition.y + camRect.height;
+                    positionB = viewB.transform.localPosition.y - camRect.height;
                 }
                 else if (type.Contains("ToBottom"))
                 {
-                    positionX = viewA.transform.localPosition.y - camRect.height;
-                    positionY = viewB.transform.localPosition.y + camRect.height;
+                    positionA = viewA.transform.localPosition.y - camRect.height;
+                    positionB = viewB.transform.localPosition.y + camRect.height;
                 }
                 else if (type.Contains("None"))
                 {
-                    positionX = viewA.transform.localPosition.x;
-                    positionY = viewB.transform.localPosition.x;
+                    positionA = viewA.transform.localPosition.x;
+                    positionB = viewB.transform.localPosition.x;
                 }
 
                 if (viewA != null && viewB != null)
@@ -224,33 +224,33 @@ namespace SYVORIX.UIFrame
                     {
                         if (easeType == Ease.INTERNAL_Custom)
                         {
-                            viewA.transform.DOLocalMoveY(positionX, duration).SetEase(easeCurve).OnComplete(HandleComplete);
-                            viewB.transform.DOLocalMoveY(positionY, duration).SetEase(easeCurve).From().OnComplete(HandleComplete);
+                            viewA.transform.DOLocalMoveY(positionA, duration).SetEase(easeCurve).OnComplete(HandleComplete);
+                            viewB.transform.DOLocalMoveY(positionB, duration).SetEase(easeCurve).From().OnComplete(HandleComplete);
                         }
                         else
                         {
-                            viewA.transform.DOLocalMoveY(positionX, duration).SetEase(easeType).OnComplete(HandleComplete);
-                            viewB.transform.DOLocalMoveY(positionY, duration).SetEase(easeType).From().OnComplete(HandleComplete);
+                            viewA.transform.DOLocalMoveY(positionA, duration).SetEase(easeType).OnComplete(HandleComplete);
+                            viewB.transform.DOLocalMoveY(positionB, duration).SetEase(easeType).From().OnComplete(HandleComplete);
                         }
                     }
                     else
                     {
                         if (easeType == Ease.INTERNAL_Custom)
                         {
-                            viewA.transform.DOLocalMoveX(positionX, duration).SetEase(easeCurve).OnComplete(HandleComplete);
-                            viewB.transform.DOLocalMoveX(positionY, duration).SetEase(easeCurve).From().OnComplete(HandleComplete);
+                            viewA.transform.DOLocalMoveX(positionA, duration).SetEase(easeCurve).OnComplete(HandleComplete);
+                            viewB.transform.DOLocalMoveX(positionB, duration).SetEase(easeCurve).From().OnComplete(HandleComplete);
                         }
                         else
                         {
-                            viewA.transform.DOLocalMoveX(positionX, duration).SetEase(easeType).OnComplete(HandleComplete);
-                            viewB.transform.DOLocalMoveX(positionY, duration).SetEase(easeType).From().OnComplete(HandleComplete);
+                            viewA.transform.DOLocalMoveX(positionA, duration).SetEase(easeType).OnComplete(HandleComplete);
+                            viewB.transform.DOLocalMoveX(positionB, duration).SetEase(easeType).From().OnComplete(HandleComplete);
                         }
                     }
                 }
             }
             else
             {
-                var go = item.reference == 2 ? viewB : viewA;
+                var go = item.reference == (int)AY_TransitionType.Overlap ? viewB : viewA;
                 cmplCount++;
                 Vector2 origPos = go.transform.localPosition;
                 float moveValue = 0;
@@ -361,15 +361,15 @@ namespace SYVORIX.UIFrame
             };
             Action HandleComplete = () =>
             {
-                var needCitCount = 0;
+                var needCmplCount = 0;
 
                 if (HasAnimA())
-                    needCitCount++;
+                    needCmplCount++;
 
                 if (HasAnimB())
-                    needCitCount++;
+                    needCmplCount++;
 
-                if (animCmplCount >= needCitCount)
+                if (animCmplCount >= needCmplCount)
                 {
                     if (item.completeCallback != null)
                         item.completeCallback(item.completeParam);
