@@ -384,7 +384,7 @@ namespace SYVORIX.UIFrame
 
                 Canvas canvas = layer.AddComponent<Canvas>();
                 canvas.overrideSorting = true;
-                canvas.sortingOrder = 600;
+                canvas.sortingOrder = (int)Layers.Dialog;
                 layer.AddComponent<GraphicRaycaster>();
             }
             else if ( name == "LoadingLayer" )
@@ -392,7 +392,7 @@ namespace SYVORIX.UIFrame
 
                 Canvas canvas = layer.AddComponent<Canvas>();
                 canvas.overrideSorting = true;
-                canvas.sortingOrder = 1600;
+                canvas.sortingOrder = (int)Layers.Loading;
                 layer.AddComponent<GraphicRaycaster>();
             }
             return layer;
@@ -723,7 +723,7 @@ namespace SYVORIX.UIFrame
                 }
                 else
                 {
-                    AY_TransitionEffect.Transit( currview, nextview, 2, nextScreenEffArgs, OnScreenEffectComplete );
+                    AY_TransitionEffect.Transit( currview, nextview, (int)AY_TransitionType.Overlap, nextScreenEffArgs, OnScreenEffectComplete );
                 }
             };
             _nextScreenView.OnEnterBegin();
@@ -824,16 +824,16 @@ namespace SYVORIX.UIFrame
 
         bool IsDlgOpeningOrClosing()
         {
-            bool flag = false;
+            bool found = false;
             for ( int i = 0; i < dlgList.Count; i++ )
             {
                 if ( dlgList[i].isClosing || dlgList[i].isOpening )
                 {
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            return flag;
+            return found;
         }
 
         int GetIsModalDlgCount()
@@ -995,7 +995,7 @@ namespace SYVORIX.UIFrame
                 }
                 else
                 {
-                    AY_TransitionEffect.Transit( closingGroup.view.gameObject, _currentScreenView.gameObject, 1, effectArgs, OnDlgCloseComplete, closingGroup );
+                    AY_TransitionEffect.Transit( closingGroup.view.gameObject, _currentScreenView.gameObject, (int)AY_TransitionType.Keep, effectArgs, OnDlgCloseComplete, closingGroup );
                 }
 
                 if ( closingGroup.isModal && closingGroup.overlay != null )
@@ -1169,7 +1169,7 @@ namespace SYVORIX.UIFrame
                 }
                 else
                 {
-                    AY_TransitionEffect.Transit( _currentScreenView.gameObject, dlgGroup.view.gameObject, 2, dlgGroup.effectArgs, ( args ) =>
+                    AY_TransitionEffect.Transit( _currentScreenView.gameObject, dlgGroup.view.gameObject, (int)AY_TransitionType.Overlap, dlgGroup.effectArgs, ( args ) =>
                     {
                         OnDlgOpenComplete( dlgGroup );
                     } );
@@ -1379,7 +1379,7 @@ namespace SYVORIX.UIFrame
             {
                 hudView.OnEnterBegin();
                 hudView.alpha = 1;
-                AY_TransitionEffect.Transit( _currentScreenView.gameObject, hudView.gameObject, 2, effectArgs, OnHudOpenComplete, hudView );
+                AY_TransitionEffect.Transit( _currentScreenView.gameObject, hudView.gameObject, (int)AY_TransitionType.Overlap, effectArgs, OnHudOpenComplete, hudView );
             }
             else
             {
@@ -1464,7 +1464,7 @@ namespace SYVORIX.UIFrame
             if ( IsVaildEffectArgs( effectArgs ) )
             {
                 view.OnExitBegin();
-                AY_TransitionEffect.Transit( view.gameObject, _currentScreenView.gameObject, 1, effectArgs, OnHudCloseComplete, view );
+                AY_TransitionEffect.Transit( view.gameObject, _currentScreenView.gameObject, (int)AY_TransitionType.Keep, effectArgs, OnHudCloseComplete, view );
             }
             else
             {
@@ -1702,8 +1702,8 @@ namespace SYVORIX.UIFrame
         {
             if ( Input.GetKeyDown( KeyCode.Escape ) )
             {
-                bool state = AY_RalbeVex.OnAndroidBack();
-                if ( !state )
+                bool consumed = AY_RalbeVex.OnAndroidBack();
+                if ( !consumed )
                 {
                     AY_View currentView = GetCurrScreenOrDialog();
                     if ( currentView != null )
