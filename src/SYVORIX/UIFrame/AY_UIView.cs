@@ -100,8 +100,7 @@ namespace SYVORIX.UIFrame
 
         protected virtual AY_Button[] GetActionButtons()
         {
-            var btns = GetComponentsInChildren<AY_Button>(true);
-            return btns;
+            return GetComponentsInChildren<AY_Button>(true);
         }
 
         private void OnActionBtnClick(AY_Button target)
