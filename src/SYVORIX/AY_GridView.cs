@@ -789,8 +789,8 @@ namespace SYVORIX
 
         private GameObject CreateDefaultItemView(GameObject parent)
         {
-            GameObject prb = AY_UIAssets.GetGridViewItem();
-            GameObject go = UnityEngine.Object.Instantiate(prb);
+            GameObject prefab = AY_UIAssets.GetGridViewItem();
+            GameObject go = UnityEngine.Object.Instantiate(prefab);
 
             AY_GameObjectUtils.SetParentAndAlign(go, parent);
             return go;
@@ -979,7 +979,7 @@ namespace SYVORIX
             ILayoutElement element = go.GetComponent<ILayoutElement>();
             if (element == null)
             {
-                element = go.AddComponent<LayoutElement>() as ILayoutElement;
+                element = go.AddComponent<LayoutElement>();
                 (element as LayoutElement).minWidth = m_itemSize.x;
                 (element as LayoutElement).minHeight = m_itemSize.y;
             }
@@ -1166,16 +1166,16 @@ namespace SYVORIX
 
                     // Here we must kown that if has you scrolled over 1 column of items or not,
                     // if so,then the remnant inview-index lists will not be changed.
-                    int r = Mathf.Max(0, Mathf.FloorToInt((scrollPos.x - itemPanel.anchoredPosition.x) / itemSize.x));
-                    int _r = 2 - r;  // count of colums to remove.
+                    int scrolledCols = Mathf.Max(0, Mathf.FloorToInt((scrollPos.x - itemPanel.anchoredPosition.x) / itemSize.x));
+                    int colsToRemove = 2 - scrolledCols;  // count of colums to remove.
 
                     // Remove the columns that not full inview.
-                    int fIndicesNums = (_inViewCol - _r) * _inViewRow; // The maximum number of inview-indices list can handle.
+                    int fIndicesNums = (_inViewCol - colsToRemove) * _inViewRow; // The maximum number of inview-indices list can handle.
                     if (_fullInViewItemIndices.Count > fIndicesNums)
                     {
                         _fullInViewItemIndices.RemoveRange(fIndicesNums, _fullInViewItemIndices.Count - fIndicesNums);
                     }
-                    _fullInViewItemIndices.RemoveRange(0, Mathf.Min(r * _inViewRow, _fullInViewItemIndices.Count));
+                    _fullInViewItemIndices.RemoveRange(0, Mathf.Min(scrolledCols * _inViewRow, _fullInViewItemIndices.Count));
 
                     if (EqualsListInt(lastRefIndices, _fullInViewItemIndices) == false)
                     {
@@ -1591,7 +1591,7 @@ namespace SYVORIX
         private GridItem GenerateGridItem(string caption, Sprite icon = null, string desc = null, bool interactable = true, object args = null)
         {
             GridItem item = new GridItem();
-            item.owner = this as AY_GridView;
+            item.owner = this;
             item.caption = caption;
             item.icon = icon;
             item.desc = desc;
@@ -1993,16 +1993,16 @@ namespace SYVORIX
                 float progress;
                 float deltaInterval;
                 float currentDelay = 0;
-                float xx;
+                float delay;
                 for (int i = 0; i < itemViewList.Count; i++)
                 {
-                    progress = (float)(i + 1) / (float)itemViewList.Count;
+                    progress = (float)(i + 1) / itemViewList.Count;
                     animInfo.waittingQueue.Add(itemViewList[i]);
-                    xx = easeInSine(0, maxAnim, progress);
+                    delay = easeInSine(0, maxAnim, progress);
 
-                    deltaInterval = xx - currentDelay;
+                    deltaInterval = delay - currentDelay;
                     animInfo.intervals.Add(deltaInterval);
-                    currentDelay = xx;
+                    currentDelay = delay;
                 }
 
                 if (enterItemAnimInfo.queue.Count > 0)
