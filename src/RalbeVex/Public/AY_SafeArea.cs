@@ -20,15 +20,15 @@ namespace RalbeVex.Public
         public static Rect GetSafeArea(bool alsoAndroid = true)
         {
             float y =0;
-            float safeHeight = Screen.width;
-            float safeWidth = Screen.height;
-            if(alsoAndroid &&  (safeWidth / safeHeight) > 2)
+            float safeWidth = Screen.width;
+            float safeHeight = Screen.height;
+            if(alsoAndroid &&  (safeHeight / safeWidth) > 2)
             {
               	//通知栏高度：Screen.height - rect.yMax（y从底部算起）
-               	y = (int)(safeWidth / 20);
-               	safeWidth -= y;
+               	y = (int)(safeHeight / 20);
+               	safeHeight -= y;
             }
-            return new Rect(0, 0, safeHeight, safeWidth);
+            return new Rect(0, 0, safeWidth, safeHeight);
         }
 
         // Start is called before the first frame update
