@@ -62,10 +62,10 @@ namespace RalbeVex.Private
             string lastGameTime = RalbeVex.Public.AY_Data.GetString("videotime", "quitgame");
             if (!string.IsNullOrEmpty(lastGameTime))
             {
-                DateTime max;
-                if (DateTime.TryParse(lastGameTime, out max))
+                DateTime quitTime;
+                if (DateTime.TryParse(lastGameTime, out quitTime))
                 {
-                    int days = GameApp.TodayStartTime.Subtract(max.Date).Days;
+                    int days = GameApp.TodayStartTime.Subtract(quitTime.Date).Days;
                     if (days == 0)
                     {
                         int lastTimec = RalbeVex.Public.AY_Data.GetInt("videotime", "lastgametime");
