@@ -293,14 +293,14 @@ namespace RalbeVex.Private {
 
 		static bool IsAppInstalled(string bundleID) {
 			if (Application.platform != RuntimePlatform.OSXEditor && Application.platform != RuntimePlatform.WindowsEditor) {
-				AndroidJavaObject pm = currentActivity.Call<AndroidJavaObject>("getPackageManager");
-				AndroidJavaObject obj = null;
+				AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
+				AndroidJavaObject launchIntent = null;
 				try {
-					obj = pm.Call<AndroidJavaObject>("getLaunchIntentForPackage", bundleID);
+					launchIntent = packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", bundleID);
 				} catch(Exception) {
 					GameDebug.Log ("Test", bundleID + " is not installed");
 				}
-				if (obj == null) return false;
+				if (launchIntent == null) return false;
 				return true;
 			}
 			return false;
