@@ -245,8 +245,7 @@ namespace RalbeVex.Private {
 			if (Application.platform != RuntimePlatform.OSXEditor && Application.platform != RuntimePlatform.WindowsEditor) {
 				AndroidJavaObject activityObject = currentActivity.Call<AndroidJavaObject> ("getApplicationContext");
 				AndroidJavaObject filePathObject = activityObject.Call<AndroidJavaObject> ("getFilesDir");
-				string path = filePathObject.Call<string> ("getAbsolutePath");
-				return path;
+				return filePathObject.Call<string> ("getAbsolutePath");
 			}
 			return Application.persistentDataPath;
 		}
@@ -255,8 +254,7 @@ namespace RalbeVex.Private {
 			if (Application.platform != RuntimePlatform.OSXEditor && Application.platform != RuntimePlatform.WindowsEditor) {
 				AndroidJavaObject activityObject = currentActivity.Call<AndroidJavaObject> ("getApplicationContext");
 				AndroidJavaObject filePathObject = activityObject.Call<AndroidJavaObject> ("getExternalFilesDir", null);
-				string path = filePathObject.Call<string> ("getAbsolutePath");
-				return path;
+				return filePathObject.Call<string> ("getAbsolutePath");
 			}
 			return Application.persistentDataPath;
 		}

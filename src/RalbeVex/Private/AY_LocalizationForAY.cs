@@ -84,8 +84,7 @@ namespace RalbeVex.Private
                 currentLanguage = "en";
                 asset = Resources.Load<TextAsset>(string.Format(languagePathFormat, currentLanguage));
             }
-            string jsonStr = asset.text;
-            localizationInfo = JsonUtility.FromJson<AY_LocalizationInfoForAY>(jsonStr);
+            localizationInfo = JsonUtility.FromJson<AY_LocalizationInfoForAY>(asset.text);
         }
 
         public static void ChangeLanguage(string language)

@@ -95,8 +95,7 @@ namespace RalbeVex.Public
                 allItems = JsonUtility.FromJson<AllItem>(recoderData);
             }
             
-            string filePath = itemFilePath;
-            string goodsData = AY_File.ReadFromResources(filePath);
+            string goodsData = AY_File.ReadFromResources(itemFilePath);
             if (!string.IsNullOrEmpty(goodsData))
             {
                 allGoods = JsonUtility.FromJson<AllGoods>(goodsData);
@@ -376,8 +375,7 @@ namespace RalbeVex.Public
             if (itemInfo == null)
                 return null;
 
-            AY_ItemSrcInfo itemSrcInfo = itemInfo.srcDetails.Find((p) => { return p.srcID == source; });
-            return itemSrcInfo;
+            return itemInfo.srcDetails.Find((p) => { return p.srcID == source; });
         }
 
         public static void Restore(Action<RestoreResult> callback)

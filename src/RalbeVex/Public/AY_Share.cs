@@ -318,15 +318,13 @@ namespace RalbeVex.Public
         public static string GetShareLink(string mode = "app", int level = 0)
         {
             string shareLinkFormat  = "http://share-link.example/nfs/a{0}_v{1}_t{2}_m{3}_l{4}.html?rt={5}";//level和rt参数不影响shareLink生成的hash
-            string shareLink        = string.Format(shareLinkFormat, AY_Data.GetString("appcfg", "aid", string.Empty), AY_Data.GetString("appcfg", "ver", string.Empty), AY_Utils.GetTargetType(), mode, level, WWW.EscapeURL(GameAnalytics.TrackService.GetTrackCodeForShare()));
-            return shareLink;
+            return string.Format(shareLinkFormat, AY_Data.GetString("appcfg", "aid", string.Empty), AY_Data.GetString("appcfg", "ver", string.Empty), AY_Utils.GetTargetType(), mode, level, WWW.EscapeURL(GameAnalytics.TrackService.GetTrackCodeForShare()));
         }
 
         public static string GetBaseShareLink(string mode = "app", int level = 0)
         {
             string shareLinkFormat  = "http://share-link.example/nfs/a{0}_v{1}_t{2}_m{3}_l{4}.html";//level和rt参数不影响shareLink生成的hash
-            string shareLink        = string.Format(shareLinkFormat, AY_Data.GetString("appcfg", "aid", string.Empty), AY_Data.GetString("appcfg", "ver", string.Empty), AY_Utils.GetTargetType(), mode, level);
-            return shareLink;
+            return string.Format(shareLinkFormat, AY_Data.GetString("appcfg", "aid", string.Empty), AY_Data.GetString("appcfg", "ver", string.Empty), AY_Utils.GetTargetType(), mode, level);
         }
 
         private static Action<int> CreateCallback(string busyingTag, System.Action<int> callback)
@@ -404,8 +402,7 @@ namespace RalbeVex.Public
         {
             if (nativeShareClass != null)
             {
-                bool isPermission = nativeShareClass.CallStatic<bool>("CheckExternalPermission");
-                return isPermission;
+                return nativeShareClass.CallStatic<bool>("CheckExternalPermission");
             }
 
             return true;
@@ -415,8 +412,7 @@ namespace RalbeVex.Public
         {
             if (nativeShareClass != null)
             {
-                int buildVersion = nativeShareClass.CallStatic<int>("GetDeviceBuildVersion");
-                return buildVersion;
+                return nativeShareClass.CallStatic<int>("GetDeviceBuildVersion");
             }
 
             return 0;
