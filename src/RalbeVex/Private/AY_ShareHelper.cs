@@ -53,12 +53,12 @@ namespace RalbeVex.Private
 
         void OnShareSuccess(string id)
         {
-            InvokeAction(id, 0);
+            InvokeAction(id, RalbeVex.Public.AY_Share.RESULT_CODE_SUCCESSED);
         }
 
         void OnShareFailed(string id)
         {
-            InvokeAction(id, 1);
+            InvokeAction(id, RalbeVex.Public.AY_Share.RESULE_CODE_FAILED);
         }
     }
 }
