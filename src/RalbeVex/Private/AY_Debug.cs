@@ -6,8 +6,8 @@ namespace RalbeVex.Private {
 
 		private static JSONNode debugData;
 		static AY_Debug () {
-			string rs = RalbeVex.Public.AY_File.ReadFromFile(debugFileName);
-			debugData = RalbeVex.Public.AY_Utils.GetJsonMap (rs, true);
+			string json = RalbeVex.Public.AY_File.ReadFromFile(debugFileName);
+			debugData = RalbeVex.Public.AY_Utils.GetJsonMap (json, true);
 		}
 
 		public static void SetString (string key, string value, bool saveNow = true) {
