@@ -35,22 +35,22 @@ public class ADInsert
 			ordersCountLimit.Add (limitCondition);
 		}
 		try{
-			string number = AY_Data.GetString("lastADInsertTime", "key", string.Empty);
-			if ( !string.IsNullOrEmpty(number))
+			string savedTime = AY_Data.GetString("lastADInsertTime", "key", string.Empty);
+			if ( !string.IsNullOrEmpty(savedTime))
 			{
-				last = Convert.ToSingle(number);
+				last = Convert.ToSingle(savedTime);
 			}
 
-			string number2 = AY_Data.GetString("lastADInsertTime", "number", string.Empty);
-			if ( !string.IsNullOrEmpty(number2))
+			string savedClickNum = AY_Data.GetString("lastADInsertTime", "number", string.Empty);
+			if ( !string.IsNullOrEmpty(savedClickNum))
 			{
-				clickNum = Convert.ToInt32(number2);
+				clickNum = Convert.ToInt32(savedClickNum);
 			}
 
-			string number3 = AY_Data.GetString("lastADInsertTime", "dateTime", string.Empty);
-			if ( !string.IsNullOrEmpty(number3))
+			string savedDate = AY_Data.GetString("lastADInsertTime", "dateTime", string.Empty);
+			if ( !string.IsNullOrEmpty(savedDate))
 			{
-				lastDate = number3;
+				lastDate = savedDate;
 			}
 		}catch(Exception e){
 		}

@@ -27,17 +27,17 @@ public class ADSDKHelp
 			Debug.LogError ("当前视频状态:" + ADHelper.GetVideoState (adTag) + "   ||   tag:" + tag);
 			Debug.LogError ("标签：" + tag);
 		}
-        SelbeRix.Ads.AdsService.ShowRewardVideo (tag, delegate(SelbeRix.Ads.RewardVideoStatus det) {     
+        SelbeRix.Ads.AdsService.ShowRewardVideo (tag, delegate(SelbeRix.Ads.RewardVideoStatus status) {     
 			if (ADHelper.testLog) { 
-				Debug.LogError ("重置的状态" + det);
+				Debug.LogError ("重置的状态" + status);
 			}
-            if (det == SelbeRix.Ads.RewardVideoStatus.Successed || ADHelper.isPCTest)
+            if (status == SelbeRix.Ads.RewardVideoStatus.Successed || ADHelper.isPCTest)
 			{    
 				ADHelper.ADGroupUtil.SetVideoInfo();
-				Singleton<BusinessManager>.Instance.awardBiz.adCallBack(adTag,det);
+				Singleton<BusinessManager>.Instance.awardBiz.adCallBack(adTag,status);
 			}
 			if (callback != null) {
-				callback (det);
+				callback (status);
 			}
 
 		});

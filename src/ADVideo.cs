@@ -145,8 +145,7 @@ public class ADVideo
     /// </summary>
     public void SetVideoInfo()
     {
-        ADVedioData nextData = new ADVedioData();
-        nextData = getNextData();
+        ADVedioData nextData = getNextData();
         saveVideoData(nextData);
         lastData = nextData;
     }

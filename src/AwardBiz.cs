@@ -9,9 +9,9 @@ public class AwardBiz
     /// <summary>
     /// 广告回调
     /// </summary>
-    public void adCallBack(string adType, RewardVideoStatus detail)
+    public void adCallBack(string adType, RewardVideoStatus status)
     {
-        if (detail != RewardVideoStatus.Successed)
+        if (status != RewardVideoStatus.Successed)
             return;
         GameDebug.Log("Test", "奖励类型:" + adType);
         switch (adType)
@@ -39,8 +39,8 @@ public class AwardBiz
     private void DoSpeedUpEffect()
     {
         OrderDataMgr orderDataMgr = GameManager.Instance.orderDataMgr;
-        int num = orderDataMgr.videoAddOrderCount;
-        for (int i = 0; i < num; i++)
+        int count = orderDataMgr.videoAddOrderCount;
+        for (int i = 0; i < count; i++)
         {
             orderDataMgr.GenerateOrder();
         }
