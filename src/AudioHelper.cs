@@ -164,18 +164,18 @@ public class AudioHelper {
 		if (audioInfo.type == AudioType.Single) {
 			int select = GetAudioSelect(audioInfo.name);
 			if (data.Length > 1) {
-				string[] newBanCount = data[1].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+				string[] newBanList = data[1].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 				if (first) {
 					for (int i = 0; i < audioInfo.count; i++) {
 						audioInfo.countList.Add(1.ToString());
 					}
 				}
 				if (first) {
-					audioInfo.banList = new List<string>(newBanCount);
+					audioInfo.banList = new List<string>(newBanList);
 				} else {
-					for (int i = 0; i < newBanCount.Length; i++) {
-						if (audioInfo.banList.IndexOf(newBanCount[i]) < 0) {
-							audioInfo.banList.Add(newBanCount[i]);
+					for (int i = 0; i < newBanList.Length; i++) {
+						if (audioInfo.banList.IndexOf(newBanList[i]) < 0) {
+							audioInfo.banList.Add(newBanList[i]);
 						}
 					}
 				}
@@ -270,11 +270,11 @@ public class AudioHelper {
 		if (audioInfoDic.ContainsKey(audioName)) {
 			AudioInfo ai = audioInfoDic[audioName];
 			//这时得到的值都从0开始
-			int detail = ai.selectIdx + 1;
+			int resNumber = ai.selectIdx + 1;
 			if (ai.type == AudioType.Single) {
-				soundName = string.Format(ai.audioNameFmt, audioName, detail);
+				soundName = string.Format(ai.audioNameFmt, audioName, resNumber);
 			} else if (ai.type == AudioType.Multi) {
-				soundName = string.Format(ai.audioNameFmt, audioName, detail, soundName.Substring(soundName.IndexOf('/') + 1));
+				soundName = string.Format(ai.audioNameFmt, audioName, resNumber, soundName.Substring(soundName.IndexOf('/') + 1));
 			}
 		}
 
@@ -282,8 +282,8 @@ public class AudioHelper {
 		return soundName;
 	}
 
-	public static int GetRealIdx(AudioInfo info, int detail) {
-		int realValue = detail;
+	public static int GetRealIdx(AudioInfo info, int select) {
+		int realValue = select;
 		int orderIdx = 0;
 		for (int i = 0; i < info.count; i++) {
 			if (info.banList.IndexOf((i + 1).ToString()) >= 0) {

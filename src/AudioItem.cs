@@ -78,10 +78,10 @@ public class AudioItem : MonoBehaviour {
 		int displayIdx = 0;
 		for (int i = 0; i < countList.Count; i++) {
 			AudioDetailInfo detailInfo = new AudioDetailInfo();
-			string ban = (i + 1).ToString();
-			detailInfo.displayName = ban;
+			string number = (i + 1).ToString();
+			detailInfo.displayName = number;
 			detailInfo.count = int.Parse(countList[i]);
-			if (audioInfo.banList.IndexOf(ban) < 0) {
+			if (audioInfo.banList.IndexOf(number) < 0) {
 				detailInfo.display = true;
 				detailInfo.idx = displayIdx++;
 				detailInfo.idxInCountList = i;
@@ -99,7 +99,7 @@ public class AudioItem : MonoBehaviour {
 		onValueChanged(this, curSelect);
 	}
 
-	void onDropDownValueChanged(int detail) {
-		onValueChanged.Invoke(this, detail);
+	void onDropDownValueChanged(int index) {
+		onValueChanged.Invoke(this, index);
 	}
 }
