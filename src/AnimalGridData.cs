@@ -161,14 +161,14 @@ public class AnimalGridData : BaseGridData
                 this.timer = 0;
             }
             int timeSinceActived = 0;
-            float elapsedTime1 = GetActiveTimeSinceStart();
-            if (elapsedTime1 > (float)Int32.MaxValue)
+            float elapsedTime = GetActiveTimeSinceStart();
+            if (elapsedTime > Int32.MaxValue)
             {
                 timeSinceActived = Int32.MaxValue;
             }
             else
             {
-                timeSinceActived = (int) elapsedTime1;
+                timeSinceActived = (int) elapsedTime;
             }
             int index = Mathf.Max(0, level - 1);
             if (this.gridItem != null)
@@ -212,17 +212,17 @@ public class AnimalGridData : BaseGridData
     {
         var playerLvl = GameManager.Instance.playerDataMgr.GetPlayerLevel();
         var infoMgr = GameManager.Instance.infoMgr;
-        var recipeIds = new List<RecipeInfo>();
+        var recipes = new List<RecipeInfo>();
         int index = playerLvl - 1;
         for (int i = index; i < gridInfo.recipeId.Length; i+=gridInfo.maxLevel)
         {
             RecipeInfo info =  infoMgr.GetRecipeInfo(gridInfo.recipeId[i]);
             if (info != null)
             {
-                recipeIds.Add(info);
+                recipes.Add(info);
             }
         }
-        return recipeIds;
+        return recipes;
     }
 
     public override bool CanDoMerge()

@@ -145,7 +145,6 @@ public class BuildingGridData : BaseGridData
             return;
         }
 
-        RecipeInfo tmpRecipe = curRecipe;
         if (this.status == GridStatus.Full)
         {
             ResetData();
@@ -172,7 +171,7 @@ public class BuildingGridData : BaseGridData
     {
         var playerLvl = GameManager.Instance.playerDataMgr.GetPlayerLevel();
         var infoMgr = GameManager.Instance.infoMgr;
-        var recipeIds = new List<RecipeInfo>();
+        var recipes = new List<RecipeInfo>();
         int index = this.level - 1;
         if (index < 0)
         {
@@ -182,9 +181,9 @@ public class BuildingGridData : BaseGridData
         {
             RecipeInfo info =  infoMgr.GetRecipeInfo(gridInfo.recipeId[i]);
             if (info != null && info.unlockLevel <= playerLvl)
-                recipeIds.Add(info);
+                recipes.Add(info);
         }
-        return recipeIds ;
+        return recipes ;
     }
 
     public override bool CanDoMerge()
