@@ -24,8 +24,8 @@ public class BasketItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
 
     public void OnBeginDrag(PointerEventData eventData)
     {
-        OrderPanel mapPanel = MonoSingleton<MapViewController>.Instance.orderPanel;
-        mapPanel.HideTip();
+        OrderPanel orderPanel = MonoSingleton<MapViewController>.Instance.orderPanel;
+        orderPanel.HideTip();
         isDrag = true;
         GetComponent<Image>().raycastTarget = false;
         lastEnter = eventData.pointerEnter;
@@ -93,13 +93,13 @@ public class BasketItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         float v = scrollRect.horizontalNormalizedPosition;
         if (v > 0 && x < 0)
         {
-            float bn = v + (x / k);
-            scrollRect.horizontalNormalizedPosition = Mathf.Clamp(bn, 0.0f, 1.0f);
+            float newPos = v + (x / k);
+            scrollRect.horizontalNormalizedPosition = Mathf.Clamp(newPos, 0.0f, 1.0f);
         }
         else if (v < 1 && x > 0)
         {
-            float bn = v + (x / k);
-            scrollRect.horizontalNormalizedPosition = Mathf.Clamp(bn, 0.0f, 1.0f);
+            float newPos = v + (x / k);
+            scrollRect.horizontalNormalizedPosition = Mathf.Clamp(newPos, 0.0f, 1.0f);
         }
     }
 

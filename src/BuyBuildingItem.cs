@@ -85,8 +85,8 @@ public class BuyBuildingItem : MonoBehaviour
 
     private void BuyItem(AY_Button arg0)
     {
-        OrderPanel mapPanel = MonoSingleton<MapViewController>.Instance.orderPanel;
-        mapPanel.HideTip();
+        OrderPanel orderPanel = MonoSingleton<MapViewController>.Instance.orderPanel;
+        orderPanel.HideTip();
         controller.PlantItem(info, true, true);
         owner.Close();
     }

@@ -55,8 +55,8 @@ public class BuyPlantItem : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        OrderPanel mapPanel = MonoSingleton<MapViewController>.Instance.orderPanel;
-        mapPanel.HideTip();
+        OrderPanel orderPanel = MonoSingleton<MapViewController>.Instance.orderPanel;
+        orderPanel.HideTip();
         int playerLevel = controller.playerDataMgr.playerData.level;
         if (info.unlockLevel <= playerLevel)
         {
