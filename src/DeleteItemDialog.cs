@@ -89,7 +89,7 @@ public class DeleteItemDialog : AY_DialogView
         gridItem.DeleteItem();
         if (sellGold > 0)
         {
-            GoodsManager.IncreaseGoods("gold", sellGold, 2003);
+            GoodsManager.IncreaseGoods("gold", sellGold, GameItemSourceId.GET_ITEM_SOURCE_SELLPDT);
             MonoSingleton<ItemGroupManager>.Instance.CoinIncrease(coinTransform, sellGold);
         }
         AY_ViewManager.main.CloseDialog(ownerDlg);
