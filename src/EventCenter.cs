@@ -10,14 +10,14 @@ public class EventCenter: Singleton<EventCenter> {
 	//事件字典
 	private Dictionary<ViewEvent,List<callBack>> dic;
 	//线程锁
-	private object o = new object ();
+	private object lockObj = new object ();
 
 	public EventCenter(){}
 	/// <summary>
 	/// 注册事件
 	/// </summary>
 	public void register(ViewEvent e, callBack c){
-		lock (o) {
+		lock (lockObj) {
 			if (dic == null) {
 				dic = new Dictionary<ViewEvent, List<callBack>>();
 			}
@@ -39,7 +39,7 @@ public class EventCenter: Singleton<EventCenter> {
 	/// 反注册事件
 	/// </summary>
 	public void unregister(ViewEvent e, callBack c){
-		lock (o) {
+		lock (lockObj) {
 			if (dic == null) {
 				dic = new Dictionary<ViewEvent, List<callBack>>();
 			}
@@ -55,7 +55,7 @@ public class EventCenter: Singleton<EventCenter> {
 	/// 发送事件
 	/// </summary>
 	public void sendEvent(ViewEvent e,object o){
-		lock (this.o) {
+		lock (lockObj) {
 			if (dic == null) {
 				dic = new Dictionary<ViewEvent, List<callBack>>();
 			}

@@ -172,7 +172,7 @@ public class GameCheat
         case "poor":
             {
                 AY_ItemMgr.ConsumeItem(GameConst.GoldItemID, AY_ItemMgr.GetItemCount(GameConst.GoldItemID), null,
-                                       (int)(GameItemSourceId.ITEM_CHEAT));
+                                       GameItemSourceId.ITEM_CHEAT);
                 ItemGroupManager.coinTextEnd = GoodsManager.coinCount;
                 ItemGroupManager.Instance.UpdateCoinTextImmediately();
                 bShowSuccessDlg = true;
@@ -434,8 +434,8 @@ public class GameCheat
             var names = sub.Split(new[] { ',' });
             if (names.Length >= 2)
             {
-                string[] arrons = new string[names.Length - 1];
-                Array.Copy(names, 1, arrons, 0, arrons.Length);
+                string[] args = new string[names.Length - 1];
+                Array.Copy(names, 1, args, 0, args.Length);
 
                 int who = 1;
             }
