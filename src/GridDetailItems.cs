@@ -711,7 +711,7 @@ public class RecipeInfoItem : MonoBehaviour
         int   gem  = int.Parse(cost);
         if (GoodsManager.gemCount >= gem)
         {
-            GoodsManager.DecreaseGoods("gem", gem, 3003, curRecipeInfo.recipeId, null);
+            GoodsManager.DecreaseGoods("gem", gem, GameItemSourceId.USE_GEM_4_SPEEDUP, curRecipeInfo.recipeId, null);
             DoSpeedUpEffect();
             buildingGridItem.owner.Close();
         }

@@ -187,11 +187,11 @@ public class GridItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         offsetGridLen = GameManager.Instance.infoMgr.mapInfo.cellSize.x / 2f;
 
         float ratio = this.offsetGridLen / this.offset.y;
-        this.offset = Vector2.Scale(this.offset, new Vector2(1f, (float)Screen.height / 1920f));
+        this.offset = Vector2.Scale(this.offset, new Vector2(1f, (float)Screen.height / GameConst.DefaultCanvasHeight));
         this.worldOffset = this.GetLocalDistanceToScreenDis(this.offset);
         this.offsetworldRatio = this.worldOffset.y * ratio;
 
-        this.pathoffset = Vector2.Scale(this.pathoffset, new Vector2(1f, (float)Screen.height / 1920f));
+        this.pathoffset = Vector2.Scale(this.pathoffset, new Vector2(1f, (float)Screen.height / GameConst.DefaultCanvasHeight));
         this.pathWorldOffset = this.GetWorldOffset(this.pathoffset).y;
         this.target = controller.storageBtn.transform;
 

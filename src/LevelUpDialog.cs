@@ -64,8 +64,8 @@ public class LevelUpDialog : AY_DialogView
 
         rewardGold.text = playerLevelInfo.coinReward.ToString ();
         rewardGem.text = playerLevelInfo.gemReward.ToString ();
-        GoodsManager.IncreaseGoods ("gem", playerLevelInfo.gemReward, 2002);
-        GoodsManager.IncreaseGoods ("gold", playerLevelInfo.coinReward, 2002);
+        GoodsManager.IncreaseGoods ("gem", playerLevelInfo.gemReward, GameItemSourceId.GET_ITEM_SOURCE_LEVELUP);
+        GoodsManager.IncreaseGoods ("gold", playerLevelInfo.coinReward, GameItemSourceId.GET_ITEM_SOURCE_LEVELUP);
     }
 
     public override void OnEnterEnd ()

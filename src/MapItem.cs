@@ -37,7 +37,7 @@ public class MapItem : MonoBehaviour,
 		var tierIndex = Mathf.Max(Mathf.Abs(coorIndex.X), Mathf.Abs(coorIndex.Y));
 		tierIndex = Mathf.Clamp(tierIndex, 0, mapInfo.tierPrices.Length-1);
 		SetCoinCost(mapInfo.tierPrices[tierIndex]);
-		if (tileState > 2) {
+		if (tileState > (int)TileState.Bought) {
             state = TileState.Bought;
         }
         else {

@@ -421,7 +421,7 @@ public class MapViewController : MonoSingleton<MapViewController>
 
         if (GoodsManager.coinCount >= price)
         {
-            GoodsManager.DecreaseGoods("gold", price, 3006, -1);
+            GoodsManager.DecreaseGoods("gold", price, GameItemSourceId.USE_GOLD_4_BUY_TILE, -1);
             AudioHelper.PlaySound("taptounlock");
             IntVector2 mapIdx = mapItem.mapPos;
             mapMgr.mapData.tiles.Add(new TileData(mapItem.coorPos, TileState.Bought));
@@ -527,7 +527,7 @@ public class MapViewController : MonoSingleton<MapViewController>
                 {
                     AudioHelper.PlaySound("putdown/3");
                 }
-                GoodsManager.DecreaseGoods(coinKind, price, 3007, itemInfo.Id);
+                GoodsManager.DecreaseGoods(coinKind, price, GameItemSourceId.USE_GOLD_4_BUY_ITEM, itemInfo.Id);
                 BaseGridData gridData = CreateGridData(itemInfo, pos);
                 playerDataMgr.playerData.gridDatas.Add(gridData);
                 GameObject go = GenerateGridItemToMap(gridData, true);
@@ -855,7 +855,7 @@ public class MapViewController : MonoSingleton<MapViewController>
         float normal = 16f / 9f;
         if (ratio > normal)
         {
-            float offset = (ratio * 1080 - 1920) * 0.5f;
+            float offset = (ratio * 1080 - GameConst.DefaultCanvasHeight) * 0.5f;
             offset = offset > 100 ? 100 : offset;
             BottomGroup.sizeDelta = new Vector2(BottomGroup.sizeDelta.x, -offset);
         }

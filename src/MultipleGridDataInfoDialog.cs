@@ -248,7 +248,7 @@ public class MultipleGridDataInfoDialog : BaseGridDataInfoDialog
         GameDebug.Log("Test", gemCost.text + "          " + gemCostInt);
         if (GoodsManager.gemCount >= gemCostInt)
         {
-            GoodsManager.DecreaseGoods("gem", gemCostInt, 3001, -1);
+            GoodsManager.DecreaseGoods("gem", gemCostInt, GameItemSourceId.USE_GEM_4_BUILDING, -1);
             DoSpeedUpEffect();
             NormalClose();
         }

@@ -544,7 +544,7 @@ public class OrderDataMgr {
 			}
             MonoSingleton<GameManager>.Instance.playerDataMgr.AddXp(orderData.rewardXp);
 
-            GoodsManager.IncreaseGoods("gold", orderData.rewardGold, 2001);
+            GoodsManager.IncreaseGoods("gold", orderData.rewardGold, GameItemSourceId.GET_ITEM_SOURCE_ORDER);
 			// 从订单链表中移除完成的订单
 			orders.Remove(orderData);
 			
