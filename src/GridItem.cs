@@ -92,11 +92,11 @@ public class GridItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
                     {
                         return;
                     }
-                    int num = buildingGridData.curRecipe.outputNum;
-                    float num2 = buildingGridData.curRecipe.yieldTime * num;
-                    float num4 = num2 - buildingGridData.timer;
-                    this.TimeTxt.text = CommonUtils.GetTimeText(num4);
-                    this.buildingProgressBar.SetProgress((num2 - num4) / num2);
+                    int outputNum = buildingGridData.curRecipe.outputNum;
+                    float totalTime = buildingGridData.curRecipe.yieldTime * outputNum;
+                    float restTime = totalTime - buildingGridData.timer;
+                    this.TimeTxt.text = CommonUtils.GetTimeText(restTime);
+                    this.buildingProgressBar.SetProgress((totalTime - restTime) / totalTime);
 
                     this.buildTimeText.gameObject.SetActive(false);
                 }
@@ -109,11 +109,11 @@ public class GridItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
                         return;
                     }
                     int level = this.gridData.level;
-                    int num5 = this.gridInfo.storageCapcity[level];
-                    float num6 = animalGridData.curRecipe.yieldTime * num5;
-                    float num7 = num6 - animalGridData.timer;
-                    this.TimeTxt.text = CommonUtils.GetTimeText(num7);
-                    this.buildingProgressBar.SetProgress((num6 - num7) / num6);
+                    int capacity = this.gridInfo.storageCapcity[level];
+                    float totalTime = animalGridData.curRecipe.yieldTime * capacity;
+                    float restTime = totalTime - animalGridData.timer;
+                    this.TimeTxt.text = CommonUtils.GetTimeText(restTime);
+                    this.buildingProgressBar.SetProgress((totalTime - restTime) / totalTime);
 
                     this.buildTimeText.gameObject.SetActive(false);
                 }
@@ -153,13 +153,13 @@ public class GridItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 
     private Vector2 GetWorldOffset(Vector2 screenDisTance)
     {
-        Vector3 screenPoint;
-        RectTransformUtility.ScreenPointToWorldPointInRectangle(controller.animLayer, new Vector2(0f, 0f), Camera.main, out screenPoint);
-
         Vector3 zeroPoint;
-        RectTransformUtility.ScreenPointToWorldPointInRectangle(controller.animLayer, screenDisTance, Camera.main, out zeroPoint);
+        RectTransformUtility.ScreenPointToWorldPointInRectangle(controller.animLayer, new Vector2(0f, 0f), Camera.main, out zeroPoint);
 
-        return zeroPoint - screenPoint;
+        Vector3 endPoint;
+        RectTransformUtility.ScreenPointToWorldPointInRectangle(controller.animLayer, screenDisTance, Camera.main, out endPoint);
+
+        return endPoint - zeroPoint;
     }
 
     private Vector2 GetLocalDistanceToScreenDis(Vector2 localDis)
@@ -167,8 +167,7 @@ public class GridItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         float zeroPoint = Camera.main.ScreenToWorldPoint(new Vector2(0, 0)).x;
         float endPoint = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height)).x;
 
-        Vector2 dis = localDis * AY_Utils.GetCanvasRoot().scaleFactor;
-        return dis;
+        return localDis * AY_Utils.GetCanvasRoot().scaleFactor;
     }
 
     public void Init(BaseGridData baseGridData, BaseGridInfo baseGridInfo, Vector2 localPos, ScrollRect scrollRect,
@@ -221,16 +220,16 @@ public class GridItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     {
         var gridInfo=controller.infoMgr.GetGridInfo(baseGridData.IdNum);
         var playerData = controller.playerDataMgr.playerData;
-        int num = baseGridData.level;
-        if (num == 0 && gridInfo.type == GridType.Plant)
+        int level = baseGridData.level;
+        if (level == 0 && gridInfo.type == GridType.Plant)
         {
             if (playerData.doubleSeedsEnabled || playerData.doubleSeedsTimer > 0f) {
-                num = Mathf.Max(0, gridInfo.resIds.Length - 1);
+                level = Mathf.Max(0, gridInfo.resIds.Length - 1);
             }
         }   else if (gridInfo.type == GridType.Seed || gridInfo.type == GridType.Leaf) {
-            num = 0;
+            level = 0;
         } 
-		var resId=gridInfo.resIds[num];
+		var resId=gridInfo.resIds[level];
         if (gridInfo.type == GridType.Plant && (baseGridData as PlantGridData).undefined)
         {
             resId = controller.infoMgr.initInfo.undefineSingle;
@@ -658,9 +657,8 @@ public class GridItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 
     private BaseGridData CreateNewPlantData(BaseGridInfo newInfo, BaseGridData otherGridData)
     {
-       BaseGridData plantGridData = new PlantGridData(newInfo.Id, 0, otherGridData.gridPosition, GameManager.GetCurTime(), true,
+       return new PlantGridData(newInfo.Id, 0, otherGridData.gridPosition, GameManager.GetCurTime(), true,
                                                            MonoSingleton<GameManager>.Instance.playerDataMgr.playerData.CanUpgradeToLevel2());
-        return plantGridData;
     }
 
     public void DoHarvest()
@@ -707,11 +705,11 @@ public class GridItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 
     public bool needScroll { get; set; }
 
-    public void SetStatus(GridStatus m_status)
+    public void SetStatus(GridStatus status)
     {
-        GameDebug.Log(GridItemLogTag, "UI: setStatus " + m_status);
+        GameDebug.Log(GridItemLogTag, "UI: setStatus " + status);
 
-        switch (m_status)
+        switch (status)
         {
             case GridStatus.isBuilding:
                
