@@ -72,8 +72,8 @@ public class PlantGridDetailItem : BaseGridDetailItem
         horiLayout.padding.right = (int)sidePos;
 
         int unlockIndex = 1;
-        PlayerData data1 = MonoSingleton<GameManager>.Instance.playerDataMgr.playerData;
-        if (data1.itemMaxLevels.ContainsKey(gridInfo.Id))
+        PlayerData playerData = MonoSingleton<GameManager>.Instance.playerDataMgr.playerData;
+        if (playerData.itemMaxLevels.ContainsKey(gridInfo.Id))
         {
             unlockIndex = MonoSingleton<GameManager>.Instance.playerDataMgr.playerData.itemMaxLevels[gridInfo.Id];
         }
@@ -145,14 +145,14 @@ public class PlantGridDetailItem : BaseGridDetailItem
         }
         RecipeInfo curRecipeInfo =
             infoMgr.GetRecipeInfo(gridInfo.recipeId[index]);
-        int        outputId    = infoMgr.GetProductInfo(curRecipeInfo.outputId).DictionariesID;
+        int        dictionaryId = infoMgr.GetProductInfo(curRecipeInfo.outputId).DictionariesID;
         if (curRecipeInfo.yieldTime > 1)
         {
-            SpeedInfo.text = string.Format("1 {0} per {1} secs", infoMgr.GetDictionaryStr(outputId), curRecipeInfo.yieldTime);
+            SpeedInfo.text = string.Format("1 {0} per {1} secs", infoMgr.GetDictionaryStr(dictionaryId), curRecipeInfo.yieldTime);
         }
         else
         {
-            SpeedInfo.text = string.Format("1 {0} per {1} sec", infoMgr.GetDictionaryStr(outputId), curRecipeInfo.yieldTime);
+            SpeedInfo.text = string.Format("1 {0} per {1} sec", infoMgr.GetDictionaryStr(dictionaryId), curRecipeInfo.yieldTime);
         }
         inited         = true;
 
@@ -199,10 +199,10 @@ public class PlantGridDetailItem : BaseGridDetailItem
 
     void UpdateTimer(float leftSeconds)
     {
-        int hours   = Mathf.RoundToInt(leftSeconds);
+        int totalSeconds = Mathf.RoundToInt(leftSeconds);
 
         //只显示分钟秒
-        var timeStr = String.Format("{0:D2}:{1:D2}", hours / 60, hours % 60);
+        var timeStr = String.Format("{0:D2}:{1:D2}", totalSeconds / 60, totalSeconds % 60);
 
         timeText.text = timeStr;
 
@@ -368,9 +368,9 @@ public class AnimalGridDetailItem : BaseGridDetailItem
         {
             owner.SetContainerState();
         }
-        int   hours   = Mathf.RoundToInt(leftSeconds);
+        int   totalSeconds = Mathf.RoundToInt(leftSeconds);
         string content = "{0:D2}:{1:D2}";
-        var   timeStr = String.Format(content, hours / 60, hours % 60);
+        var   timeStr = String.Format(content, totalSeconds / 60, totalSeconds % 60);
         timeText.text = timeStr;
         owner.UpdateGemCost(leftSeconds);
     }
@@ -657,7 +657,7 @@ public class RecipeInfoItem : MonoBehaviour
         UpdateTimer(leftSeconds);
         if (updateAdsProgress)
         {
-            float nextValue = Mathf.Clamp01((float)ADHelper.ADGroupUtil.NextVideoShowProgress("RV_Production"));
+            float nextValue = Mathf.Clamp01(ADHelper.ADGroupUtil.NextVideoShowProgress("RV_Production"));
             watchAdsProgress.SetProgress(nextValue);
             if (nextValue <= 0.01f)
             {
@@ -675,9 +675,9 @@ public class RecipeInfoItem : MonoBehaviour
             buildingGridItem.SetRecipeInfoItemBtnState();
             return;
         }
-        int   hours   = Mathf.FloorToInt(leftSeconds);
+        int   totalSeconds = Mathf.FloorToInt(leftSeconds);
         string content = "{0:D2}:{1:D2}";
-        var   timeStr = String.Format(content, hours / 60, hours % 60);
+        var   timeStr = String.Format(content, totalSeconds / 60, totalSeconds % 60);
         timeText.text = timeStr;
 
         UpdateGemCost(leftSeconds);
