@@ -42,8 +42,7 @@ public class OrderDataMgr {
     private ProductInfo GetMainProductInfo() {
         int playerLevel = MonoSingleton<GameManager>.Instance.playerDataMgr.playerData.level;
         List<ProductInfo> list = productInfos.Values.ToList();
-        ProductInfo target = list.Find(p => p.unlockLevelForOrder == playerLevel);
-        return target;
+        return list.Find(p => p.unlockLevelForOrder == playerLevel);
     }
 
     /// <summary>
@@ -57,9 +56,9 @@ public class OrderDataMgr {
             return list;
         }
         
-        List<ProductInfo> list2 = list.FindAll(p=> p.unlockLevelForOrder <= calcLevel); 
-        list2.Sort((ProductInfo x , ProductInfo y) => {return x.unlockLevelForOrder.CompareTo(y.unlockLevelForOrder);});
-        return list2;
+        List<ProductInfo> unlockedList = list.FindAll(p=> p.unlockLevelForOrder <= calcLevel); 
+        unlockedList.Sort((ProductInfo x , ProductInfo y) => {return x.unlockLevelForOrder.CompareTo(y.unlockLevelForOrder);});
+        return unlockedList;
     }
 
 	// 生成订单具体内容
@@ -136,27 +135,27 @@ public class OrderDataMgr {
     }
 
 	private List<ProductInfo> GetHighLowProductList() {
-		List<int> players = new List<int> (playerDataMgr.playerData.products.Keys);
-		players.Sort((int p, int q)=>{ return ProductUtils.GetProductCount(q).CompareTo(ProductUtils.GetProductCount(p)); });
+		List<int> productIds = new List<int> (playerDataMgr.playerData.products.Keys);
+		productIds.Sort((int p, int q)=>{ return ProductUtils.GetProductCount(q).CompareTo(ProductUtils.GetProductCount(p)); });
 
 		int num = GetRandomTypeWeight();
-		num = Mathf.Min(num, players.Count);
+		num = Mathf.Min(num, productIds.Count);
         if (num == 0) {
             List<ProductInfo> tmpList = new List<ProductInfo>();
             tmpList.Add(infoMgr.GetDefaultPlantInfo());
             return tmpList;
         } else if (num == 1) {
 			List<ProductInfo> retList = new List<ProductInfo> ();
-			retList.Add (infoMgr.GetProductInfo (players [0]));
+			retList.Add (infoMgr.GetProductInfo (productIds [0]));
 			return retList;
 		} else {
 			//	0, num - 1
 			List<ProductInfo> retList = new List<ProductInfo> ();
 			for (int i = 0; i < num; i++) {
 				if (i == num - 1) {
-					retList.Add (infoMgr.GetProductInfo (players [players.Count - 1]));
+					retList.Add (infoMgr.GetProductInfo (productIds [productIds.Count - 1]));
 				} else {
-					retList.Add (infoMgr.GetProductInfo (players[i]));
+					retList.Add (infoMgr.GetProductInfo (productIds[i]));
 				}
 			}
 			return retList;
@@ -164,11 +163,11 @@ public class OrderDataMgr {
 	}
 
 	private List<ProductInfo> GetEasyProductList() {
-		List<int> players = new List<int> (playerDataMgr.playerData.products.Keys);
-		players.Sort((int p, int q)=>{ return ProductUtils.GetProductCount(q).CompareTo(ProductUtils.GetProductCount(p)); });
+		List<int> productIds = new List<int> (playerDataMgr.playerData.products.Keys);
+		productIds.Sort((int p, int q)=>{ return ProductUtils.GetProductCount(q).CompareTo(ProductUtils.GetProductCount(p)); });
 
 		int num = UnityEngine.Random.Range (2, 4);
-		num = Mathf.Min(num, players.Count);
+		num = Mathf.Min(num, productIds.Count);
         if (num == 0) {
             List<ProductInfo> tmpList = new List<ProductInfo>();
             tmpList.Add(infoMgr.GetDefaultPlantInfo());
@@ -176,7 +175,7 @@ public class OrderDataMgr {
         } else {
 			List<ProductInfo> retList = new List<ProductInfo> ();
 			for (int i = 0; i < num; i++) {
-				retList.Add (infoMgr.GetProductInfo (players[i]));
+				retList.Add (infoMgr.GetProductInfo (productIds[i]));
 			}
 			return retList;
 		}
@@ -237,8 +236,7 @@ public class OrderDataMgr {
 
     public bool IsOrderFull() {
 		int activeOCnt = ordersData.activeOrders.Count;
-		bool fulled = activeOCnt >= orderInfo.maxOrderCnt;
-        return fulled;
+		return activeOCnt >= orderInfo.maxOrderCnt;
     }
 
     /// <summary>
@@ -339,9 +337,9 @@ public class OrderDataMgr {
         float mainProductWeight = orderInfo.mainProductWeight;
 
         while(productList.Count < randomTypeWeight) {
-            float random2 = UnityEngine.Random.Range(0f, 1f);
+            float random = UnityEngine.Random.Range(0f, 1f);
             ProductInfo randomProduct;
-            if (random2 < mainProductWeight) {
+            if (random < mainProductWeight) {
                 randomProduct = GetRandomWeight(curLevelList.GetRange(0, mainIndex));
             } else {
 				int tCnt = Mathf.Max(0, curLevelList.Count - mainIndex - 1);
