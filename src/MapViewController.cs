@@ -110,14 +110,14 @@ public class MapViewController : MonoSingleton<MapViewController>
         int lvInt = playerDataMgr.GetPlayerLevel() / 6;
         int minTime = infoMgr.initInfo.minLeafTime + lvInt * 30;
         int maxTime = infoMgr.initInfo.maxLeafTime + lvInt * 60;
-        int ran = UnityEngine.Random.Range(minTime, maxTime + 1);
-        yield return new WaitForSeconds(ran);
+        int delay = UnityEngine.Random.Range(minTime, maxTime + 1);
+        yield return new WaitForSeconds(delay);
         for (int i = 0; i < leafPrefabs.Count; i++)
         {
             if (leafPrefabs[i].isAnimRuning == false)
             {
-                int ran2 = UnityEngine.Random.Range(-1, 2);
-                leafPrefabs[i].StartLeafAnim(ran2);
+                int direction = UnityEngine.Random.Range(-1, 2);
+                leafPrefabs[i].StartLeafAnim(direction);
                 break;
             }
         }
@@ -228,7 +228,7 @@ public class MapViewController : MonoSingleton<MapViewController>
         return item;
     }
 
-    public int GetCurProperIdx(IntVector2 intVector2)
+    public int GetCurProperIdx(IntVector2 coorPos)
     {
         int childCount = itemContainer.childCount;
         for (int i = childCount - 2; i >= 0; i--)
@@ -238,7 +238,7 @@ public class MapViewController : MonoSingleton<MapViewController>
             if (xystr.Length <= 0)
                 continue;
             int y = -999;
-            if (int.TryParse(xystr[xystr.Length - 1], out y) && y >= intVector2.Y)
+            if (int.TryParse(xystr[xystr.Length - 1], out y) && y >= coorPos.Y)
             {
                 return i + 1;
             }
@@ -290,7 +290,7 @@ public class MapViewController : MonoSingleton<MapViewController>
         return offset + new Vector2(gridPosition.X * gridSize.x, gridPosition.Y * gridSize.y) + newSize;
     }
 
-    private GameObject GetPrefab(GridType idNum)
+    private GameObject GetPrefab(GridType type)
     {
         return prefabs[0];
     }
@@ -589,9 +589,9 @@ public class MapViewController : MonoSingleton<MapViewController>
             data.OnCreate();
             return data;
         }
-        BaseGridData data2 = new BaseGridData(info.Id, 0, coorPos, GameManager.GetCurTime());
-        data2.OnCreate();
-        return data2;
+        BaseGridData baseData = new BaseGridData(info.Id, 0, coorPos, GameManager.GetCurTime());
+        baseData.OnCreate();
+        return baseData;
     }
 
     public AY_Button buyBuildingBtn;
