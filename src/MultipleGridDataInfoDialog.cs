@@ -64,15 +64,15 @@ public class MultipleGridDataInfoDialog : BaseGridDataInfoDialog
 
         InfoMgr infoMgr = GameManager.Instance.infoMgr;
 
-        GameObject tmpIns = CommonUtils.CreateObject(buildingPrefab, buildingPrefabContainer);
-        BaseGridDetailItem tmpItem = tmpIns.GetComponent<BaseGridDetailItem>();
-        tmpItem.Init(gridItem, this);
-        buildingItem = tmpItem;
+        GameObject buildingGo = CommonUtils.CreateObject(buildingPrefab, buildingPrefabContainer);
+        BaseGridDetailItem buildingDetail = buildingGo.GetComponent<BaseGridDetailItem>();
+        buildingDetail.Init(gridItem, this);
+        buildingItem = buildingDetail;
 
-        GameObject tmpIns2 = CommonUtils.CreateObject(simplePrefab, simplePrefabContainer);
-        BaseGridDetailItem tmpItem2 = tmpIns2.GetComponent<BaseGridDetailItem>();
-        tmpItem2.Init(gridItem, this);
-        simpleItem = tmpItem2;
+        GameObject simpleGo = CommonUtils.CreateObject(simplePrefab, simplePrefabContainer);
+        BaseGridDetailItem simpleDetail = simpleGo.GetComponent<BaseGridDetailItem>();
+        simpleDetail.Init(gridItem, this);
+        simpleItem = simpleDetail;
         SetContainerState();
 
         setADTag();
