@@ -171,8 +171,7 @@ public class ItemAnim : MonoBehaviour
 
     private Vector3 GetScreenPos(Transform startTransform)
     {
-        Vector3 screenPos = RectTransformUtility.WorldToScreenPoint(Camera.main, startTransform.position);
-        return screenPos;
+        return RectTransformUtility.WorldToScreenPoint(Camera.main, startTransform.position);
     }
 
     private Vector3 GetLocalPosFromScreenPos(Vector3 screenPos, Transform parent)
@@ -292,8 +291,8 @@ public class ItemAnim : MonoBehaviour
         {
             items[i].transform.localScale = Vector3.one;
             items[i].localPosition = startPos[i];
-            Image image2 = items[i].GetComponent<Image>();
-            image2.color = new Color(1,1,1,0.7f);
+            Image itemImage = items[i].GetComponent<Image>();
+            itemImage.color = new Color(1,1,1,0.7f);
             items[i].gameObject.SetActive(false);
         }
 

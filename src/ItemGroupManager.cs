@@ -182,8 +182,7 @@ public class ItemGroupManager : MonoSingleton<ItemGroupManager>
 
         if (offSet != Vector3.zero)
         {
-            var tmp = startTransform.TransformPoint(offSet);
-            pos = tmp;
+            pos = startTransform.TransformPoint(offSet);
         }
         else
         {
@@ -373,9 +372,9 @@ public class ItemGroupManager : MonoSingleton<ItemGroupManager>
                 int curVal = 0;
                 int.TryParse(coinText.text.Replace(",", string.Empty), out curVal);
 
-                coinTweener = DOTween.To(hint =>
+                coinTweener = DOTween.To(num =>
                 {
-                    int curNum = Mathf.RoundToInt(hint);
+                    int curNum = Mathf.RoundToInt(num);
                     coinText.text = string.Format("{0:N0}", curNum);
                 }, curVal, coinTextEnd.GetInt(), lftTime)
                     .OnComplete(callback)
@@ -468,14 +467,12 @@ public class ItemGroupManager : MonoSingleton<ItemGroupManager>
 
     private Vector2 GetScreenPos(Transform trans)
     {
-        var screenPos = RectTransformUtility.WorldToScreenPoint(Camera.main, trans.position);
-        return screenPos;
+        return RectTransformUtility.WorldToScreenPoint(Camera.main, trans.position);
     }
 
     private Vector2 GetScreenPos(Vector3 wordPosition)
     {
-        var screenPos = RectTransformUtility.WorldToScreenPoint(Camera.main, wordPosition);
-        return screenPos;
+        return RectTransformUtility.WorldToScreenPoint(Camera.main, wordPosition);
     }
 
     private void CacheItemAnimGo()
