@@ -51,7 +51,7 @@ public class LevelThumbnailCreater : MonoBehaviour {
         int cnt = 64;
         float cellSize = texSize.x / 8f;
         for (int i = 0; i < cnt; i++) {
-            GameObject go = GameObject.Instantiate(m_CharItemPrefab) as GameObject;
+            GameObject go = GameObject.Instantiate(m_CharItemPrefab);
             go.name = "Char";
             ThumbnailCharItem item = go.GetComponent<ThumbnailCharItem>();
 
@@ -74,15 +74,15 @@ public class LevelThumbnailCreater : MonoBehaviour {
 
     private IEnumerator FinishInit() {
         if (camera.targetTexture == null || camera.targetTexture.width != (int)texSize.x || camera.targetTexture.height != (int)texSize.y) {
-            var temp = camera.targetTexture;
+            var oldTexture = camera.targetTexture;
 
             RenderTexture camTexture = new RenderTexture((int)texSize.x, (int)texSize.y, 24, RenderTextureFormat.ARGB32);
             camTexture.Create();
             camera.targetTexture = camTexture;
             this.camTexture = camTexture;
 
-            if (temp != null) {
-                Destroy(temp);
+            if (oldTexture != null) {
+                Destroy(oldTexture);
             } 
         }
 
@@ -273,7 +273,7 @@ public class LevelThumbnailCreater : MonoBehaviour {
             
             int mapSize = mapSizes[i];
             for (int j = 0; j < mapSize; j++) {
-                GameObject char_go = GameObject.Instantiate(m_CharItemPrefab) as GameObject;
+                GameObject char_go = GameObject.Instantiate(m_CharItemPrefab);
                 char_go.name = "Char";
                 char_go.transform.SetParent(charContainerGo.transform);
                 char_go.transform.localScale = Vector3.one;
