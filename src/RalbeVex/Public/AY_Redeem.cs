@@ -76,10 +76,10 @@ namespace RalbeVex.Public
                                                                         {
                                                                             if (superActions.Contains(actionJson["action"].Value))
                                                                             {
-                                                                                DealRedeemAction(actionJson, 5);
+                                                                                DealRedeemAction(actionJson, AY_ItemMgr.GET_ITEM_SOURCE_REDEEM);
                                                                                 AY_BaseGameApp.DealRedeemActionInter(actionJson);
                                                                             }
-                                                                            else if (!DealRedeemAction(actionJson, 5))
+                                                                            else if (!DealRedeemAction(actionJson, AY_ItemMgr.GET_ITEM_SOURCE_REDEEM))
                                                                             {
                                                                                 AY_BaseGameApp.DealRedeemActionInter(actionJson);
                                                                             }
@@ -116,7 +116,7 @@ namespace RalbeVex.Public
                                             });
         }
 
-        internal static bool DealRedeemAction(JSONNode actionJson, int getItemSource = 5)
+        internal static bool DealRedeemAction(JSONNode actionJson, int getItemSource = AY_ItemMgr.GET_ITEM_SOURCE_REDEEM)
         {
             bool ret = false;
             if (actionJson != null && actionJson["action"] != null && actionJson["action"] != null)
