@@ -78,7 +78,7 @@ public abstract class P_ObjectPool : MonoBehaviour
         GameObject result;
         if (availableStack.Count == 0)
         {
-            result = GameObject.Instantiate(Prefab) as GameObject;
+            result = GameObject.Instantiate(Prefab);
             allPoolList.Add(result);
         }
         else
@@ -117,7 +117,7 @@ public abstract class P_ObjectPool : MonoBehaviour
     /// </summary>
     private GameObject CreateNew()
     {
-        GameObject result = GameObject.Instantiate(Prefab) as GameObject;
+        GameObject result = GameObject.Instantiate(Prefab);
         allPoolList.Add(result);
         SetToDefault(result);
 

@@ -12,7 +12,7 @@ public static class P_PoolHelper
 
         for (int i = 0; i < count; i++)
         {
-            var obj = GameObject.Instantiate(aPool.Prefab) as GameObject;
+            var obj = GameObject.Instantiate(aPool.Prefab);
             aPool.Pool[i] = obj;
             obj.transform.SetParent(aPool.Location);
         }
@@ -28,7 +28,7 @@ public static class P_PoolHelper
         aPool.Location.gameObject.SetActive(false);
         for (int i = 0; i < count; i++)
         {
-            var obj = GameObject.Instantiate(aPool.Prefab) as GameObject;
+            var obj = GameObject.Instantiate(aPool.Prefab);
             aPool.Pool[i] = obj;
             obj.transform.SetParent(aPool.Location);
         }
@@ -69,7 +69,7 @@ public static class P_PoolHelper
         {
             for (int i = 0; i < aPool.Count; i++)
             {
-                GameObject.DestroyImmediate((aPool.Pool[i] as GameObject));
+                GameObject.DestroyImmediate(aPool.Pool[i]);
             }
             aPool.Pool = null;
         }
