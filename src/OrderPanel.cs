@@ -93,7 +93,7 @@ public class OrderPanel : MonoBehaviour
         var dis = GetBorderToScreen(rewardVideoBtn.tipContainer.transform);
         if (dis != 0)
         {
-            float xpos = (orderContainer as RectTransform).anchoredPosition.x;
+            float xpos = orderContainer.anchoredPosition.x;
             orderContainer.DOAnchorPosX(xpos + dis, 0.1f);
         }
     }
@@ -198,9 +198,9 @@ public class OrderPanel : MonoBehaviour
         GameObject go = CommonUtils.CreateObject(starterPackPrefab, orderContainer);
         go.name = "StartPack";
 
-        StarterPackPanel orderItem = go.GetComponent<StarterPackPanel>();
-        orderItem.transform.SetSiblingIndex(0);
-        orderItem.Init();
+        StarterPackPanel starterPack = go.GetComponent<StarterPackPanel>();
+        starterPack.transform.SetSiblingIndex(0);
+        starterPack.Init();
     }
 
     public void UpdateData(OrderData order, bool isCmpl)
@@ -224,7 +224,7 @@ public class OrderPanel : MonoBehaviour
         var dis = GetBorderToScreen(orderItem.transform);
         if (dis != 0)
         {
-            float xpos = (orderContainer as RectTransform).anchoredPosition.x;
+            float xpos = orderContainer.anchoredPosition.x;
             orderContainer.DOAnchorPosX(xpos + dis, 0.1f);
         }
 
@@ -260,10 +260,10 @@ public class OrderPanel : MonoBehaviour
 
         var w = clickTransform.GetComponent<RectTransform>().rect.width;
         float originXPos = clickTransform.position.x + GetWorldDistanceToBounds(w, clickTransform.position.x);
-        var X = Camera.main.ScreenToWorldPoint(new Vector2(0, 0)).x;
-        var Y = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, 0)).x;
+        var leftBound = Camera.main.ScreenToWorldPoint(new Vector2(0, 0)).x;
+        var rightBound = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, 0)).x;
 
-        var posx = Mathf.Clamp(originXPos, X, Y);
+        var posx = Mathf.Clamp(originXPos, leftBound, rightBound);
         arrow.transform.position = new Vector3(posx, arrow.transform.position.y, arrow.transform.position.z);
 
 
@@ -307,22 +307,22 @@ public class OrderPanel : MonoBehaviour
     private float GetWorldDistanceToBounds(float localWidth, float worldPosX)
     {
         //-- 左右边界.
-        var X = Camera.main.ScreenToWorldPoint(new Vector2(0, 0)).x;
-        var Y = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height)).x;
+        var leftBound = Camera.main.ScreenToWorldPoint(new Vector2(0, 0)).x;
+        var rightBound = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height)).x;
         //-- 宽度变换为世界坐标.
-        var x = localWidth * AY_Utils.GetCanvasRoot().scaleFactor;
-        var X2 = Camera.main.ScreenToWorldPoint(new Vector2(x, 0)).x - X;
+        var pixelWidth = localWidth * AY_Utils.GetCanvasRoot().scaleFactor;
+        var worldWidth = Camera.main.ScreenToWorldPoint(new Vector2(pixelWidth, 0)).x - leftBound;
 
-        var leftPos = worldPosX - X2 / 2;
-        var rightPos = worldPosX + X2 / 2;
+        var leftPos = worldPosX - worldWidth / 2;
+        var rightPos = worldPosX + worldWidth / 2;
 
-        if (leftPos < X)
+        if (leftPos < leftBound)
         {
-            return X - leftPos;
+            return leftBound - leftPos;
         }
-        if (rightPos > Y)
+        if (rightPos > rightBound)
         {
-            return Y - rightPos;
+            return rightBound - rightPos;
         }
         return 0;
     }
@@ -371,17 +371,17 @@ public class OrderPanel : MonoBehaviour
         }
 
         tip_Gold.text = order.rewardGold.ToString();
-        var tid = tip_Gold.preferredWidth + 65;
-        tip_ClaimContainer.sizeDelta = new Vector2(tid, tip_ClaimContainer.sizeDelta.y);
+        var claimWidth = tip_Gold.preferredWidth + 65;
+        tip_ClaimContainer.sizeDelta = new Vector2(claimWidth, tip_ClaimContainer.sizeDelta.y);
         tip_Claim.gameObject.SetActive(orderDataMgr.IsOrderComplete(order));
     }
 
     /// <summary>
     /// rect中间位置为（0,0）
     /// </summary>
-    private Vector2 GetDetailItemPos(RectTransform tipCmplContainer, int i, int totalCount)
+    private Vector2 GetDetailItemPos(RectTransform container, int i, int totalCount)
     {
-        float w = tipCmplContainer.rect.width;
+        float w = container.rect.width;
         if (totalCount <= 1)
         {
             return Vector2.zero;
