@@ -55,8 +55,8 @@ public class SimpleGridDataInfoDialog : BaseGridDataInfoDialog
 
         if (info.type != GridType.Leaf && info.type != GridType.Seed && info.type != GridType.Decorate)
         {
-            GameObject obj1 = CommonUtils.CreateObject(normalPrefab, gridContainer);
-            BaseGridDetailItem normalItem = obj1.GetComponent<BaseGridDetailItem>();
+            GameObject normalObj = CommonUtils.CreateObject(normalPrefab, gridContainer);
+            BaseGridDetailItem normalItem = normalObj.GetComponent<BaseGridDetailItem>();
             normalItem.Init(gridItem, this);
             this.normalItem = normalItem;
         }
@@ -65,8 +65,8 @@ public class SimpleGridDataInfoDialog : BaseGridDataInfoDialog
             SetHarvestText(false);
         }
      
-        GameObject obj = CommonUtils.CreateObject(simplePrefab, simpleContainer);
-        BaseGridDetailItem simpleItem = obj.GetComponent<BaseGridDetailItem>();
+        GameObject simpleObj = CommonUtils.CreateObject(simplePrefab, simpleContainer);
+        BaseGridDetailItem simpleItem = simpleObj.GetComponent<BaseGridDetailItem>();
         simpleItem.Init(gridItem, this);
         this.simpleItem = simpleItem;
 
@@ -273,9 +273,9 @@ public class SimpleGridDataInfoDialog : BaseGridDataInfoDialog
             return;
         }
 
-        float num = Mathf.Clamp01(ADHelper.ADGroupUtil.NextVideoShowProgress(adTag));
-        timeLeftProgress.SetProgress(num);
-        if (num <= 0.01f)
+        float progress = Mathf.Clamp01(ADHelper.ADGroupUtil.NextVideoShowProgress(adTag));
+        timeLeftProgress.SetProgress(progress);
+        if (progress <= 0.01f)
         {
             SetSpeedUpButtonState(RewardVideoState.AllReady);
             timeLeftProgress.gameObject.SetActive(false);
@@ -380,15 +380,15 @@ public class SimpleGridDataInfoDialog : BaseGridDataInfoDialog
         int cost = int.Parse(txt);
         GameDebug.Log("Test", gemCost.text + "          " + cost);
 
-        int ids = 3003;
+        int sourceId = GameItemSourceId.USE_GEM_4_SPEEDUP;
         if(gridItem.gridData.status == GridStatus.isBuilding)
         {
-            ids = 3001;
+            sourceId = GameItemSourceId.USE_GEM_4_BUILDING;
         }
         
         if (GoodsManager.gemCount >= cost)
         {
-            GoodsManager.DecreaseGoods("gem", cost, ids,  gridItem.gridInfo.Id);
+            GoodsManager.DecreaseGoods("gem", cost, sourceId,  gridItem.gridInfo.Id);
             DoSpeedUpEffect();
             NormalClose();
         }
