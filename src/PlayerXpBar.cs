@@ -10,24 +10,24 @@ public class PlayerXpBar : MonoBehaviour, IUIPlayerXP
     public VerticalProgressBar progressBar;
     public TextMeshProUGUI levelText;
 
-    private Tweener t;
+    private Tweener tween;
 
     public void Init()
     {
 
-        PlayerDataMgr playerData = MonoSingleton<GameManager>.Instance.playerDataMgr;
+        PlayerDataMgr playerDataMgr = MonoSingleton<GameManager>.Instance.playerDataMgr;
 
-        levelText.text = playerData.playerData.level.ToString();
-        float progress = playerData.GetCurXpProgress();
+        levelText.text = playerDataMgr.playerData.level.ToString();
+        float progress = playerDataMgr.GetCurXpProgress();
         progressBar.SetProgress(progress);
-        playerData.SetLinkWithUI(new List<IUIPlayerXP>(new IUIPlayerXP[] { this }));
+        playerDataMgr.SetLinkWithUI(new List<IUIPlayerXP>(new IUIPlayerXP[] { this }));
     }
 
     public void UpdateUIPlayerXP(int toLevel, float toProgress)
     {
-        if (t != null)
+        if (tween != null)
         {
-            t.Kill(false);
+            tween.Kill(false);
         }
 
         float fromProgress = progressBar.GetProgress();
@@ -37,7 +37,7 @@ public class PlayerXpBar : MonoBehaviour, IUIPlayerXP
         float realProgress = toProgress + toLevel - fromLevel;
         int maxLevel = MonoSingleton<GameManager>.Instance.infoMgr.playerLevelInfo.Count;
 
-        t = DOTween.To((progress) =>
+        tween = DOTween.To((progress) =>
         {
             int level = Mathf.FloorToInt(progress);
             int progressLevel = Mathf.Clamp(level + fromLevel, 1, maxLevel);
