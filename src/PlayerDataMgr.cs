@@ -167,14 +167,13 @@ public class PlayerDataMgr {
 
     public PlayerLevelInfo GetPlayerLevelData(int level) {
         int maxLevel = infoMgr.playerLevelInfo.Count;
-        int cancheIndex = level - 1;
-        if (cancheIndex < 0 || cancheIndex >= maxLevel) {
-            GameDebug.LogError(PlayerLogTag, "XP is maxLevel! Index Error, curIndex: " + cancheIndex);
+        int index = level - 1;
+        if (index < 0 || index >= maxLevel) {
+            GameDebug.LogError(PlayerLogTag, "XP is maxLevel! Index Error, curIndex: " + index);
             return null;
         }
 
-        PlayerLevelInfo levelData = infoMgr.playerLevelInfo[cancheIndex];
-        return levelData;
+        return infoMgr.playerLevelInfo[index];
     }
 
     public int GetPlayerProductCount(int productId) {
