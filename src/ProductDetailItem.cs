@@ -16,21 +16,20 @@ public class ProductDetailItem : MonoBehaviour
         ProductInfo info = MonoSingleton<GameManager>.Instance.infoMgr.GetProductInfo(productId);
         DetailImg.sprite = ResourcesManager.Instance.GetResourceSpr(info.ResourcesID);
         int haveCount = ProductUtils.GetProductCount(productId);
-        int needCou = needCount;
         if (ProgressTxt != null)
         {
-            ProgressTxt.text = haveCount + "/" + needCou;
+            ProgressTxt.text = haveCount + "/" + needCount;
         }
         if (needText != null)
         {
-            needText.text = needCou.ToString();
+            needText.text = needCount.ToString();
         }
         if (curText != null)
         {
             curText.text = haveCount.ToString();
         }
 
-        if (haveCount >= needCou)
+        if (haveCount >= needCount)
         {
             if (needText != null)
             {
