@@ -125,9 +125,7 @@ public class ResourcesManager : MonoBehaviour
 		}
 		else if (resInfo.Type == ResType.AudioClip)
 		{
-			AudioClip goTarget = Resources.Load<AudioClip>(RES_AUDIO_LOAD_PATH + resInfo.Resources);
-			
-			return goTarget;
+			return Resources.Load<AudioClip>(RES_AUDIO_LOAD_PATH + resInfo.Resources);
 		}
 		
 		return null;
@@ -139,14 +137,14 @@ public class ResourcesManager : MonoBehaviour
 			return null;
 		}
 
-		var tmp = recDic[resId];
-		if (tmp.Resobj == null) {
-            tmp.Resobj = LoadFromResource(tmp);
+		var resInfo = recDic[resId];
+		if (resInfo.Resobj == null) {
+            resInfo.Resobj = LoadFromResource(resInfo);
 		}
-		var ret = tmp.Resobj as Sprite;
+		var ret = resInfo.Resobj as Sprite;
 		if (ret == null)
 		{
-			GameDebug.LogWarning("error", string.Format("[Res]Sprite Error!,id:{0}, path:{1}", tmp.Id, tmp.Resources));
+			GameDebug.LogWarning("error", string.Format("[Res]Sprite Error!,id:{0}, path:{1}", resInfo.Id, resInfo.Resources));
 			return null;
 		}
 		return ret;
@@ -160,11 +158,11 @@ public class ResourcesManager : MonoBehaviour
 			return null;
 		}
 		
-		var tmp = recDic[resId];
+		var resInfo = recDic[resId];
 
-		GameDebug.Log("Test",RES_SPRITE_LOAD_PATH + tmp.Resources + tag);
+		GameDebug.Log("Test",RES_SPRITE_LOAD_PATH + resInfo.Resources + tag);
 
-		GameObject preSpr = LoadResource<GameObject>(RES_SPRITE_LOAD_PATH + tmp.Resources + tag);
+		GameObject preSpr = LoadResource<GameObject>(RES_SPRITE_LOAD_PATH + resInfo.Resources + tag);
 		
 		if (preSpr == null)
 		{
@@ -182,14 +180,14 @@ public class ResourcesManager : MonoBehaviour
 			return null;
 		}
 		
-		var tmp = recDic[resId];
-		if (tmp.Resobj == null) {
-			tmp.Resobj = LoadFromResource(tmp);
+		var resInfo = recDic[resId];
+		if (resInfo.Resobj == null) {
+			resInfo.Resobj = LoadFromResource(resInfo);
 		}
-		var ret = tmp.Resobj as AudioClip;
+		var ret = resInfo.Resobj as AudioClip;
 		if (ret == null)
 		{
-			GameDebug.LogError("error", string.Format("[Res]AudioClip Error!,id:{0}, path:{1}", tmp.Id, tmp.Resources));
+			GameDebug.LogError("error", string.Format("[Res]AudioClip Error!,id:{0}, path:{1}", resInfo.Id, resInfo.Resources));
 			return null;
 		}
 		
